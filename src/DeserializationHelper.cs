@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DeserializationHelper
+{ 
+    /// <summary>
+    /// Empty segments are kept. For example, "a,,b" split on ',' gives three items, the middle one
+    /// empty.
+    /// </summary>
+    public static List<string> GetStringList(string originalString, char separatorSymbol)
+    {
+        string[] strinarray = originalString.Split(separatorSymbol);
+        return new List<string>(strinarray);
+    }
+
+    public static List<float> GetParsedFloatList(string originalString, char separatorSymbol)
+    {
+        List<float> floatList = new List<float>();
+        List<string> parsedList = GetStringList(originalString,separatorSymbol);
+
+        foreach (var value in parsedList)
+        {
+            float floatValue = 0;
+
+            try
+            {
+                // float.Parse follows the current culture's decimal separator. Entries that fail
+                // are logged and skipped, so the list can be shorter than the segments.
+                floatValue = float.Parse(value);
+                floatList.Add(floatValue);
+            }
+            catch (System.Exception)
+            {
+                Debug.LogError("Cannot parse float for list from string: " + value+ " from complete string : " +originalString);
+            }
+        }
+
+        return floatList;
+    }
+}

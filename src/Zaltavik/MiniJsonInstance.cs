@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using Zaltavik;
+
+namespace Zaltavik {
+    /// <summary>
+    /// Adapts MiniJSON to ISerializer. Strategy arguments are accepted but ignored.
+    /// </summary>
+    public class MiniJsonInstance : ISerializer {
+        public T DeserializeObject<T>(string json) where T : new() {
+            var xs = new SimpleJson.JsonArray();
+
+            var o = Json.Deserialize(json);
+            // Only a top-level JSON object yields a dictionary. Anything else reaches
+            // DictionaryToObject as null.
+            var dict = o as Dictionary<string, object>;
+            var res = GameDataLoader.DictionaryToObject<T>(dict);
+            return res;
+        }
+        
+        public T DeserializeObject<T>(string json, object jsonSerializerStrategy) where T : new()
+        {
+            return DeserializeObject<T>(json);
+        }
+
+        public string SerializeObject(object json) {
+            var t = json.GetType();
+            // Generic types such as List or Dictionary are serialized directly. Everything else,
+            // including arrays and strings, goes through ObjectToDictionary. A null argument
+            // throws on GetType.
+            var res = t.IsGenericType;
+            if (res) {
+                return Json.Serialize(json);
+            } else {
+                Dictionary<string, object> dict = GameDataLoader.ObjectToDictionary(json);
+                return Json.Serialize(dict);
+            }
+        }
+
+        public string SerializeObject(object json, object jsonSerializerStrategy) {
+            return SerializeObject(json);
+        }
+    }
+}
