@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.AsyncOperation (engine not available here): done once its scene is loaded.
+namespace UnityEngine {
+    public class AsyncOperation : YieldInstruction {
+        public bool isDone { get; internal set; }
+        public float progress { get { return isDone ? 1f : 0f; } }
+    }
+}
