@@ -18,10 +18,8 @@ namespace UnityEngine {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             if (source == null) {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                Object copy = CloneAsset(original, map);
                 copy.name = original.name + "(Clone)";
-                map[original] = copy;
-                CopyFields(original, copy, map);
                 return copy;
             }
             Engine.BeginDefer();
@@ -32,6 +30,7 @@ namespace UnityEngine {
                 foreach (var pair in new List<KeyValuePair<object, object>>(map)) {
                     if (pair.Key is Component c) {
                         CopyFields(c, pair.Value, map);
+                        ((Component)pair.Value).AfterClone(c, asset => CloneAsset(asset, map));
                     }
                 }
                 root.SetSceneRecursive(parent != null ? parent.gameObject.sceneName : SceneManagement.SceneManager.SceneForNewObject());
@@ -46,6 +45,17 @@ namespace UnityEngine {
                 Engine.EndDefer(null);
             }
             return (Object)map[original];
+        }
+
+        static Object CloneAsset(Object original, Dictionary<object, object> map) {
+            if (original == null) {
+                return null;
+            }
+            Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+            copy.name = original.name;
+            map[original] = copy;
+            CopyFields(original, copy, map);
+            return copy;
         }
 
         static GameObject CloneStructure(GameObject src, Dictionary<object, object> map) {

@@ -51,5 +51,8 @@ namespace UnityEngine {
         internal virtual void EngineEnable() { }
         internal virtual void EngineDisable() { }
         internal virtual void EngineDestroy() { }
+
+        // Called by Instantiate on the copy, after its saved fields were copied; cloneAsset copies a non-scene object.
+        internal virtual void AfterClone(Component original, Func<Object, Object> cloneAsset) { }
     }
 }

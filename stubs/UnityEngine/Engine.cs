@@ -243,6 +243,14 @@ namespace UnityEngine {
             }
         }
 
+        internal static void RunAnimators() {
+            foreach (Component c in components.ToArray()) {
+                if (c is Animator a && a.enableCalled && !a.destroyed) {
+                    a.Advance();
+                }
+            }
+        }
+
         // ---- coroutines ----
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine) {

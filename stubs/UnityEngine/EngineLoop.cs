@@ -2,7 +2,7 @@
 //
 //   EngineLoop.Step(float deltaTime)      runs one frame: input edges, Time (scaled by Time.timeScale), pending
 //                                         Starts, Physics2D callbacks, Update, Invoke timers, coroutines,
-//                                         LateUpdate, end-of-frame destroys, then pending scene loads.
+//                                         Animator states, LateUpdate, end-of-frame destroys, pending scene loads.
 //   EngineLoop.Reset()                    forgets every object, scene, asset, timer and input state (for tests).
 //   EngineLoop.MakePrefab(GameObject go)  turns a root object into a prefab asset: out of the scene, never runs
 //                                         scripts; Object.Instantiate clones it. (Resources.Register does this too.)
@@ -20,9 +20,11 @@ namespace UnityEngine {
                 Input.NextFrame();
                 Time.Advance(deltaTime);
                 Engine.RunStarts();
+                Physics2D.Simulate();
                 Engine.RunMessage("Update");
                 Engine.StepInvokes();
                 Engine.StepCoroutines();
+                Engine.RunAnimators();
                 Engine.RunMessage("LateUpdate");
                 Engine.ProcessDestroys();
                 SceneManagement.SceneManager.ProcessPending();
@@ -38,6 +40,7 @@ namespace UnityEngine {
             Resources.Reset();
             Input.Reset();
             Time.Reset();
+            Physics2D.Reset();
             PlayerPrefs.Reset();
         }
 

@@ -1,0 +1,7 @@
+// Stand-in for Unity's UnityEngine.Screen (engine not available here): a fixed 1920 x 1080 screen.
+namespace UnityEngine {
+    public static class Screen {
+        public static int width { get { return 1920; } }
+        public static int height { get { return 1080; } }
+    }
+}
