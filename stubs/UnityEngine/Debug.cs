@@ -13,8 +13,8 @@ namespace UnityEngine {
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
 
         // Lines are drawn only in the editor's scene view; there is no view here.
+        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
         static void Write(string prefix, object message) {
             Console.Error.WriteLine(prefix + (message == null ? "Null" : message.ToString()));

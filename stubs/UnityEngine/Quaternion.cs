@@ -61,6 +61,20 @@ namespace UnityEngine {
             return q.Normalized();
         }
 
+        // The rotation that turns direction `from` into direction `to` (identity if either is zero).
+        public void SetFromToRotation(Vector3 from, Vector3 to) {
+            float angle = Vector3.Angle(from, to);
+            Vector3 axis = Vector3.Cross(from, to);
+            if (from.sqrMagnitude < 1e-10f || to.sqrMagnitude < 1e-10f || angle < 1e-4f) {
+                this = identity;
+                return;
+            }
+            if (axis.sqrMagnitude < 1e-10f) {
+                axis = Vector3.Cross(from, Math.Abs(from.x) < 0.9f ? Vector3.right : Vector3.up);
+            }
+            this = AngleAxis(angle, axis);
+        }
+
         public static Quaternion Inverse(Quaternion q) {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
             if (n < 1e-20f) {

@@ -15,7 +15,9 @@ namespace UnityEngine {
 
     public sealed class Rigidbody2D : Component {
         [SerializeField] RigidbodyConstraints2D m_Constraints;
+        [SerializeField] float m_Mass = 1f;
 
         public RigidbodyConstraints2D constraints { get { return m_Constraints; } set { m_Constraints = value; } }
+        public float mass { get { return m_Mass; } set { m_Mass = value; } }
     }
 }
