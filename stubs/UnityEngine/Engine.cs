@@ -15,7 +15,6 @@ namespace UnityEngine {
 
         // While > 0 (a scene is being built, a clone is being made) no life-cycle calls happen.
         internal static int deferDepth;
-        internal static bool inFrame;
 
         sealed class InvokeTimer {
             internal MonoBehaviour target;
@@ -26,13 +25,18 @@ namespace UnityEngine {
         }
 
         internal static void Reset() {
+            foreach (GameObject go in gameObjects) {
+                go.destroyed = true;
+            }
+            foreach (Component c in components) {
+                c.destroyed = true;
+            }
             gameObjects.Clear();
             components.Clear();
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
             deferDepth = 0;
-            inFrame = false;
         }
 
         internal static void Register(GameObject go) { gameObjects.Add(go); }

@@ -26,7 +26,7 @@ namespace UnityEngine.SceneManagement {
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
-        // Inside a frame the load happens at the end of the frame, as in Unity; outside a frame (host) at once.
+        // The load happens at the end of the current frame (or of the next EngineLoop.Step), as in Unity.
         public static void LoadScene(string sceneName, LoadSceneMode mode) {
             Queue(sceneName, mode, null);
         }
@@ -58,9 +58,6 @@ namespace UnityEngine.SceneManagement {
                 return;
             }
             pending.Add((sceneName, mode, op));
-            if (!Engine.inFrame) {
-                ProcessPending();
-            }
         }
 
         internal static void ProcessPending() {
