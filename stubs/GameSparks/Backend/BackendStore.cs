@@ -33,7 +33,7 @@ namespace GameSparks.Backend {
                 string path = StatePath;
                 DateTime writeTime = File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
                 if (state == null || path != loadedPath || writeTime != loadedWriteTime) {
-                    state = writeTime == DateTime.MinValue ? new JObject() : JObject.Parse(File.ReadAllText(path));
+                    state = writeTime == DateTime.MinValue ? new JObject() : (JObject)JsonText.Parse(File.ReadAllText(path));
                     loadedPath = path;
                     loadedWriteTime = writeTime;
                     if (state["players"] == null) {

@@ -114,7 +114,7 @@ namespace GameSparks.Backend {
                 folder = "data";
             }
             string path = Path.Combine(folder, "DataTable", name + ".json");
-            return File.Exists(path) ? JArray.Parse(File.ReadAllText(path)) : new JArray();
+            return File.Exists(path) ? (JArray)JsonText.Parse(File.ReadAllText(path)) : new JArray();
         }
 
         // Fields are matched ignoring case, as the game's own table loader does.

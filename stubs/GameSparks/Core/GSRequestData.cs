@@ -1,5 +1,5 @@
 // Stand-in for GameSparks' GSRequestData (GameSparks SDK not available here): the fields of a request, by name.
-using Newtonsoft.Json.Linq;
+using GameSparks.Backend;
 using System.Collections.Generic;
 
 namespace GameSparks.Core {
@@ -8,7 +8,7 @@ namespace GameSparks.Core {
         /// Stores under key the value that the JSON text stands for (object, array or plain value).
         /// </summary>
         public void AddJSONStringAsObject(string key, string json) {
-            this[key] = JToken.Parse(json);
+            this[key] = JsonText.Parse(json);
         }
     }
 }
