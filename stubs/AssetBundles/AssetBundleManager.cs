@@ -5,10 +5,10 @@ using UnityEngine;
 
 namespace AssetBundles {
     /// <summary>
-    /// The source URL stands for a local folder: its last path segment (the platform, e.g.
-    /// "Android") is a folder under the setting WARZONE_BUNDLES (default data/AssetBundles under
-    /// the current directory). A bundle is a subfolder of it, and a text asset is the file
-    /// &lt;bundle&gt;/&lt;assetName&gt;.json, e.g. data/AssetBundles/Android/datatable/unitData.json.
+    /// The source URL stands for the local folder named by the setting WARZONE_BUNDLES (default
+    /// data under the current directory). A bundle is a subfolder of it whose name matches the
+    /// bundle name ignoring case (bundle names are lower case), and a text asset is the file
+    /// &lt;bundle&gt;/&lt;assetName&gt;.json, e.g. data/DataTable/unitData.json for bundle "datatable".
     /// </summary>
     public static class AssetBundleManager {
         public enum LogMode {
@@ -37,11 +37,9 @@ namespace AssetBundles {
             }
             string root = Environment.GetEnvironmentVariable("WARZONE_BUNDLES");
             if (string.IsNullOrEmpty(root)) {
-                root = Path.Combine("data", "AssetBundles");
+                root = "data";
             }
-            string[] segments = new Uri(sourceURL).AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            string platformFolder = segments.Length > 0 ? segments[segments.Length - 1] : string.Empty;
-            localFolder = Path.GetFullPath(Path.Combine(root, platformFolder));
+            localFolder = Path.GetFullPath(root);
             if (!Directory.Exists(localFolder)) {
                 Debug.LogError("AssetBundleManager: bundle folder " + localFolder + " for " + sourceURL + " does not exist.");
             } else if (logMode == LogMode.All) {
@@ -63,7 +61,13 @@ namespace AssetBundles {
                 Debug.LogError("AssetBundleManager: bundle " + assetBundleName + " has no assets of type " + type);
                 return null;
             }
-            string path = Path.Combine(localFolder, assetBundleName, assetName + ".json");
+            string bundleFolder = Path.Combine(localFolder, assetBundleName);
+            foreach (string folder in Directory.Exists(localFolder) ? Directory.GetDirectories(localFolder) : new string[0]) {
+                if (string.Equals(Path.GetFileName(folder), assetBundleName, StringComparison.OrdinalIgnoreCase)) {
+                    bundleFolder = folder;
+                }
+            }
+            string path = Path.Combine(bundleFolder, assetName + ".json");
             if (!File.Exists(path)) {
                 Debug.LogError("AssetBundleManager: there is no asset " + assetName + " in bundle " + assetBundleName + " (" + path + ").");
                 return new AssetBundleLoadAssetOperation(null);

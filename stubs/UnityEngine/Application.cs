@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Application and RuntimePlatform (engine not available here). The game runs as a
-// Linux/Windows/macOS player; its data folder is the current directory.
+// Linux/Windows/macOS player; its data folder is the setting WARZONE_DATA (default data under the current directory).
+using System;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -13,7 +14,7 @@ namespace UnityEngine {
     }
 
     public static class Application {
-        public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
+        public static string dataPath { get { return Path.GetFullPath(Environment.GetEnvironmentVariable("WARZONE_DATA") ?? "data"); } }
 
         public static RuntimePlatform platform {
             get {

@@ -7,7 +7,7 @@ using System.IO;
 namespace GameSparks.Backend {
     /// <summary>
     /// Builds the starting profile from the game's data tables, read from
-    /// &lt;WARZONE_DATA&gt;/DataTable/&lt;table&gt;.json (WARZONE_DATA defaults to data/ under the current
+    /// &lt;Application.dataPath&gt;/DataTable/&lt;table&gt;.json (the setting WARZONE_DATA, default data/ under the current
     /// directory); each table is a JSON array of row objects, field names as in the game's classes.
     /// A missing table or row counts as empty.
     /// </summary>
@@ -109,11 +109,7 @@ namespace GameSparks.Backend {
         }
 
         private static JArray Table(string name) {
-            string folder = Environment.GetEnvironmentVariable("WARZONE_DATA");
-            if (string.IsNullOrEmpty(folder)) {
-                folder = "data";
-            }
-            string path = Path.Combine(folder, "DataTable", name + ".json");
+            string path = Path.Combine(UnityEngine.Application.dataPath, "DataTable", name + ".json");
             return File.Exists(path) ? (JArray)JsonText.Parse(File.ReadAllText(path)) : new JArray();
         }
 
