@@ -1,0 +1,170 @@
+// The host's frame loop and its typed commands. Tests drive the game through this class as the player does.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class GameHost {
+    public const float FrameTime = 0.05f;
+
+    private readonly TextWriter output;
+
+    public GameHost(TextWriter output) {
+        this.output = output;
+    }
+
+    /// <summary>Registers the scenes and prefabs and loads the boot scene.</summary>
+    public void Start() {
+        Scenes.Register();
+        SceneManager.LoadScene(Scenes.Boot);
+        Frame();
+    }
+
+    public void Frame() {
+        EngineLoop.Step(FrameTime);
+    }
+
+    public void Wait(float seconds) {
+        for (float t = 0; t < seconds; t += FrameTime) {
+            Frame();
+        }
+    }
+
+    /// <summary>
+    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2 | show | quit.
+    /// Returns false on quit.
+    /// </summary>
+    public bool Execute(string line) {
+        string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) {
+            return true;
+        }
+        switch (words[0]) {
+            case "quit":
+                return false;
+            case "wait":
+                Wait(Number(words, 1));
+                break;
+            case "key":
+                Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                break;
+            case "click":
+                Click(words[1]);
+                break;
+            case "type":
+                Type(words[1], words.Length > 2 ? line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2] : "");
+                break;
+            case "tap":
+                Tap(new Vector3(Number(words, 1), Number(words, 2), 0));
+                break;
+            case "drag":
+                Drag(new Vector3(Number(words, 1), Number(words, 2), 0), new Vector3(Number(words, 3), Number(words, 4), 0));
+                break;
+            case "show":
+                output.Write(Show());
+                break;
+            default:
+                output.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        output.Flush();
+        return true;
+    }
+
+    public void Key(KeyCode key) {
+        Input.SetKey(key, true);
+        Frame();
+        Input.SetKey(key, false);
+        Frame();
+    }
+
+    /// <summary>Clicks the active button of that name, as the player would; a button that can't be clicked is said.</summary>
+    public bool Click(string name) {
+        Button button = Active<Button>(name);
+        if (button == null) {
+            output.WriteLine("no button " + name + " on screen");
+            return false;
+        }
+        bool pressed = button.Press();
+        if (!pressed) {
+            output.WriteLine("button " + name + " is not active");
+        }
+        Frame();
+        return pressed;
+    }
+
+    /// <summary>Types into the active input field of that name and ends the edit, as the scene wires it.</summary>
+    public bool Type(string name, string text) {
+        InputField field = Active<InputField>(name);
+        if (field == null) {
+            output.WriteLine("no input field " + name + " on screen");
+            return false;
+        }
+        field.text = text;
+        Action endEdit;
+        if (Scenes.EndEdit.TryGetValue(field, out endEdit)) {
+            endEdit();
+        }
+        Frame();
+        return true;
+    }
+
+    /// <summary>A tap at a point of the battlefield (world x, y): pointer down, then up.</summary>
+    public void Tap(Vector3 world) {
+        Input.SetMousePosition(ScreenPoint(world));
+        Input.SetMouseButton(0, true);
+        Frame();
+        Input.SetMouseButton(0, false);
+        Frame();
+    }
+
+    /// <summary>A drag across the battlefield: pointer down at one point, moved in steps, released at the other.</summary>
+    public void Drag(Vector3 from, Vector3 to) {
+        Input.SetMousePosition(ScreenPoint(from));
+        Input.SetMouseButton(0, true);
+        Frame();
+        for (int i = 1; i <= 5; i++) {
+            Input.SetMousePosition(ScreenPoint(Vector3.Lerp(from, to, i / 5f)));
+            Frame();
+        }
+        Input.SetMouseButton(0, false);
+        Frame();
+    }
+
+    private static Vector3 ScreenPoint(Vector3 world) {
+        return Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
+    }
+
+    /// <summary>The player's view: the scene and every text on screen.</summary>
+    public string Show() {
+        StringWriter view = new StringWriter();
+        view.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
+        foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
+            if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text)) {
+                view.WriteLine(text.gameObject.name + ": " + text.text);
+            }
+        }
+        foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>()) {
+            if (field.gameObject.activeInHierarchy) {
+                view.WriteLine(field.gameObject.name + " [" + field.text + "]");
+            }
+        }
+        foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
+            if (button.gameObject.activeInHierarchy) {
+                view.WriteLine("<" + button.gameObject.name + (button.interactable ? "" : " (off)") + ">");
+            }
+        }
+        return view.ToString();
+    }
+
+    private static T Active<T>(string name) where T : Component {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+    }
+
+    private static float Number(string[] words, int index) {
+        return float.Parse(words[index], CultureInfo.InvariantCulture);
+    }
+}

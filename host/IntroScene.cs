@@ -1,0 +1,5 @@
+// The menu scene ("IntroScene").
+public static class IntroScene {
+    public static void Build() {
+    }
+}
