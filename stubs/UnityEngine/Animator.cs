@@ -39,8 +39,6 @@ namespace UnityEngine {
             }
         }
 
-        public void ResetTrigger(string name) { pendingTriggers.Remove(name); }
-
         public bool GetBool(string name) {
             if (pendingTriggers.Contains(name)) {
                 return true;

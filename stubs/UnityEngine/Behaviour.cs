@@ -14,7 +14,7 @@ namespace UnityEngine {
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Enabled && owner != null && owner.activeInHierarchy; } }
+        internal bool isActiveAndEnabled { get { return m_Enabled && owner != null && owner.activeInHierarchy; } }
 
         internal override bool WantsEnabled { get { return m_Enabled; } }
     }

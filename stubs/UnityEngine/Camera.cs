@@ -13,7 +13,7 @@ namespace UnityEngine {
             get {
                 foreach (Object o in Engine.FindObjects(typeof(Camera))) {
                     var cam = (Camera)o;
-                    if (cam.enabled && cam.CompareTag("MainCamera")) {
+                    if (cam.enabled && cam.tag == "MainCamera") {
                         return cam;
                     }
                 }
@@ -29,7 +29,7 @@ namespace UnityEngine {
             return new Vector3(l.x / ViewWidth + 0.5f, l.y / ViewHeight + 0.5f, l.z);
         }
 
-        public Vector3 ViewportToWorldPoint(Vector3 viewport) {
+        Vector3 ViewportToWorldPoint(Vector3 viewport) {
             var l = new Vector3((viewport.x - 0.5f) * ViewWidth, (viewport.y - 0.5f) * ViewHeight, viewport.z);
             return transform.position + transform.rotation * l;
         }
@@ -39,7 +39,7 @@ namespace UnityEngine {
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
 
-        public Vector3 ScreenToWorldPoint(Vector3 position) {
+        Vector3 ScreenToWorldPoint(Vector3 position) {
             return ViewportToWorldPoint(ScreenToViewportPoint(position));
         }
 

@@ -23,7 +23,7 @@ namespace UnityEngine {
                 return copy;
             }
             Engine.BeginDefer();
-            GameObject root;
+            GameObject root = null;
             try {
                 root = CloneStructure(source, map);
                 root.name = source.name + "(Clone)";
@@ -42,7 +42,7 @@ namespace UnityEngine {
                     root.transform.rotation = rot;
                 }
             } finally {
-                Engine.EndDefer(null);
+                Engine.EndDefer(root);
             }
             return (Object)map[original];
         }

@@ -11,7 +11,7 @@ namespace UnityEngine {
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
 
         // The Rigidbody2D this collider moves with: on its own object or a parent.
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+        internal Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
         public Bounds bounds {
             get {

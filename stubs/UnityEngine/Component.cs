@@ -32,8 +32,6 @@ namespace UnityEngine {
             set { owner.tag = value; }
         }
 
-        public bool CompareTag(string tag) { return owner.CompareTag(tag); }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
@@ -41,7 +39,7 @@ namespace UnityEngine {
         public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
+        internal T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 
         // Whether this component wants to be enabled (Behaviour.enabled); the engine adds the object's state.
         internal virtual bool WantsEnabled { get { return true; } }

@@ -9,7 +9,6 @@ namespace UnityEngine {
     // A running coroutine: a stack of nested enumerators advanced by the frame loop.
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingFor;
         internal float resumeAt;
@@ -18,7 +17,6 @@ namespace UnityEngine {
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
             this.owner = owner;
-            this.routine = routine;
             stack.Push(routine);
         }
 

@@ -76,6 +76,7 @@ namespace UnityEngine {
 
         internal static void BeginDefer() { deferDepth++; }
 
+        // Runs the life cycle held back since BeginDefer: for `tree` only, or for everything when tree is null.
         internal static void EndDefer(GameObject tree) {
             deferDepth--;
             if (deferDepth == 0) {
@@ -308,15 +309,6 @@ namespace UnityEngine {
                     t.cancelled = true;
                 }
             }
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) {
-            foreach (InvokeTimer t in invokes) {
-                if (!t.cancelled && t.target == (object)target && t.method == method) {
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal static void StepInvokes() {

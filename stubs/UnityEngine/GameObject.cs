@@ -24,12 +24,6 @@ namespace UnityEngine {
             Engine.Register(transformComponent);
         }
 
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (Type t in components) {
-                AddComponent(t);
-            }
-        }
-
         public GameObject gameObject { get { return this; } }
 
         public Transform transform { get { return transformComponent; } }
@@ -40,10 +34,6 @@ namespace UnityEngine {
             get { return tagName; }
             set { tagName = value ?? "Untagged"; }
         }
-
-        public bool CompareTag(string tag) { return tagName == tag; }
-
-        public bool activeSelf { get { return activeSelfFlag; } }
 
         public bool activeInHierarchy {
             get {
@@ -160,7 +150,7 @@ namespace UnityEngine {
             }
         }
 
-        public T GetComponentInParent<T>() {
+        internal T GetComponentInParent<T>() {
             for (Transform t = transformComponent; t != null; t = t.parentTransform) {
                 if (t.gameObject.activeInHierarchy) {
                     Component c = t.gameObject.GetComponent(typeof(T));
@@ -172,23 +162,8 @@ namespace UnityEngine {
             return default(T);
         }
 
-        // First active scene object with this name (a path "a/b" walks children from a root).
+        // First active scene object with this name.
         public static GameObject Find(string name) {
-            if (name == null) {
-                return null;
-            }
-            if (name.Contains("/")) {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject go in Engine.SceneObjects()) {
-                    if (go.transform.parent == null && go.name == parts[0] && go.activeInHierarchy) {
-                        Transform t = go.transform.Find(parts[1]);
-                        if (t != null && t.gameObject.activeInHierarchy) {
-                            return t.gameObject;
-                        }
-                    }
-                }
-                return null;
-            }
             foreach (GameObject go in Engine.SceneObjects()) {
                 if (go.name == name && go.activeInHierarchy) {
                     return go;
@@ -205,11 +180,6 @@ namespace UnityEngine {
                 }
             }
             return found.ToArray();
-        }
-
-        public static GameObject FindWithTag(string tag) {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
         }
     }
 }

@@ -50,7 +50,6 @@ namespace UnityEngine {
 
         public static Vector3 mousePosition { get; private set; }
 
-        public static bool GetKey(KeyCode key) { return keys.Held(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Down(key); }
         public static bool GetKeyDown(string name) { return keys.Down(KeyFromName(name)); }
 

@@ -8,8 +8,6 @@ namespace UnityEngine {
         readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 
         public void SetTexture(string name, Texture value) { textures[name] = value; }
-        public Texture GetTexture(string name) { return textures.TryGetValue(name, out Texture t) ? t : null; }
         public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-        public Vector2 GetTextureOffset(string name) { return offsets.TryGetValue(name, out Vector2 v) ? v : Vector2.zero; }
     }
 }

@@ -22,9 +22,6 @@ namespace UnityEngine {
         public static float Exp(float p) { return (float)Math.Exp(p); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         // Unity rounds halves to the even number.
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
     }

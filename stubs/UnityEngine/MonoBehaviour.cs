@@ -28,16 +28,8 @@ namespace UnityEngine {
             return Engine.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) {
-            return StartCoroutine(Messages.Send(this, methodName) as IEnumerator);
-        }
-
         public void StopCoroutine(Coroutine routine) {
             Engine.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine) {
-            Engine.StopCoroutines(this, c => c.routine == routine);
         }
 
         public void StopAllCoroutines() {
@@ -56,7 +48,5 @@ namespace UnityEngine {
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 }

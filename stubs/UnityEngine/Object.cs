@@ -15,8 +15,6 @@ namespace UnityEngine {
             set { objectName = value ?? ""; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         // A destroyed object counts as null, as in Unity.
         static bool Alive(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
 
@@ -91,12 +89,6 @@ namespace UnityEngine {
         public static void Destroy(Object obj, float t) {
             if (Alive(obj)) {
                 Engine.ScheduleDestroy(obj, t);
-            }
-        }
-
-        public static void DestroyImmediate(Object obj) {
-            if (Alive(obj)) {
-                Engine.DestroyNow(obj);
             }
         }
 

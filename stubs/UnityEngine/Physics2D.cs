@@ -14,7 +14,7 @@ namespace UnityEngine {
 
     public static class Physics2D {
         // All layers but "Ignore Raycast" (2), as in Unity.
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        internal const int DefaultRaycastLayers = ~(1 << 2);
 
         static HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
 
@@ -124,8 +124,8 @@ namespace UnityEngine {
                 Send(pair.a, "OnTrigger" + phase + "2D", pair.b);
                 Send(pair.b, "OnTrigger" + phase + "2D", pair.a);
             } else {
-                Send(pair.a, "OnCollision" + phase + "2D", new Collision2D(pair.b, pair.a));
-                Send(pair.b, "OnCollision" + phase + "2D", new Collision2D(pair.a, pair.b));
+                Send(pair.a, "OnCollision" + phase + "2D", new Collision2D(pair.b));
+                Send(pair.b, "OnCollision" + phase + "2D", new Collision2D(pair.a));
             }
         }
 

@@ -18,9 +18,7 @@ namespace UnityEngine {
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
 
-        public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
-
-        public static Quaternion AngleAxis(float angle, Vector3 axis) {
+        internal static Quaternion AngleAxis(float angle, Vector3 axis) {
             Vector3 n = axis.normalized;
             float h = angle * Mathf.Deg2Rad * 0.5f;
             float s = (float)Math.Sin(h);
@@ -28,7 +26,7 @@ namespace UnityEngine {
         }
 
         // Rotation whose forward (z) axis is `forward` and whose up is as close as possible to `up`.
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up) {
+        internal static Quaternion LookRotation(Vector3 forward, Vector3 up) {
             Vector3 f = forward.normalized;
             if (f.sqrMagnitude < 1e-10f) {
                 return identity;
@@ -75,7 +73,7 @@ namespace UnityEngine {
             this = AngleAxis(angle, axis);
         }
 
-        public static Quaternion Inverse(Quaternion q) {
+        internal static Quaternion Inverse(Quaternion q) {
             float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
             if (n < 1e-20f) {
                 return identity;
@@ -105,7 +103,6 @@ namespace UnityEngine {
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(float a) {

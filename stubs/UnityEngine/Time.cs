@@ -5,8 +5,7 @@ namespace UnityEngine {
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         public static float timeScale {
             get { return scale; }
@@ -14,7 +13,6 @@ namespace UnityEngine {
         }
 
         internal static void Advance(float realDelta) {
-            unscaledDeltaTime = realDelta;
             deltaTime = realDelta * scale;
             time += deltaTime;
             frameCount++;
@@ -24,7 +22,6 @@ namespace UnityEngine {
             scale = 1f;
             time = 0f;
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             frameCount = 0;
         }
     }

@@ -1,10 +1,8 @@
-// Stand-in for Unity's UnityEngine.Transform and Space (engine not available here).
+// Stand-in for Unity's UnityEngine.Transform (engine not available here).
 using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable {
         [SerializeField] internal Vector3 m_LocalPosition = Vector3.zero;
         [SerializeField] internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -34,7 +32,7 @@ namespace UnityEngine {
             set { m_LocalPosition = value; }
         }
 
-        public Quaternion localRotation {
+        internal Quaternion localRotation {
             get { return m_LocalRotation; }
             set { m_LocalRotation = value.Normalized(); }
         }
@@ -46,7 +44,7 @@ namespace UnityEngine {
 
         public Vector3 localEulerAngles {
             get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
+            set { m_LocalRotation = Quaternion.Euler(value.x, value.y, value.z); }
         }
 
         public Vector3 position {
@@ -62,12 +60,7 @@ namespace UnityEngine {
             }
         }
 
-        public Vector3 eulerAngles {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 lossyScale {
+        internal Vector3 lossyScale {
             get {
                 if (parentTransform == null) {
                     return m_LocalScale;
@@ -78,15 +71,14 @@ namespace UnityEngine {
         }
 
         public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        internal Vector3 forward { get { return rotation * Vector3.forward; } }
 
-        public Vector3 TransformPoint(Vector3 p) {
+        internal Vector3 TransformPoint(Vector3 p) {
             Vector3 v = m_LocalRotation * new Vector3(p.x * m_LocalScale.x, p.y * m_LocalScale.y, p.z * m_LocalScale.z) + m_LocalPosition;
             return parentTransform != null ? parentTransform.TransformPoint(v) : v;
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p) {
+        internal Vector3 InverseTransformPoint(Vector3 p) {
             Vector3 v = parentTransform != null ? parentTransform.InverseTransformPoint(p) : p;
             v = Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition);
             return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
@@ -99,7 +91,7 @@ namespace UnityEngine {
             set { SetParent(value, true); }
         }
 
-        public Transform root {
+        internal Transform root {
             get {
                 Transform t = this;
                 while (t.parentTransform != null) {
@@ -143,63 +135,24 @@ namespace UnityEngine {
             Engine.RefreshTree(gameObject);
         }
 
-        // Child by name; a path "a/b" walks down several levels.
-        public Transform Find(string path) {
-            Transform t = this;
-            foreach (string part in path.Split('/')) {
-                Transform next = null;
-                foreach (Transform c in t.children) {
-                    if (c.name == part) {
-                        next = c;
-                        break;
-                    }
-                }
-                if (next == null) {
-                    return null;
-                }
-                t = next;
-            }
-            return t;
+        public void Translate(Vector3 translation) {
+            position += rotation * translation;
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo) {
-            position += relativeTo == Space.Self ? rotation * translation : translation;
+        // Rotates about the object's own axes.
+        public void Rotate(Vector3 eulers) {
+            localRotation = m_LocalRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
         }
 
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo) {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) {
-                localRotation = m_LocalRotation * q;
-            } else {
-                rotation = q * rotation;
-            }
+        public void Rotate(Vector3 axis, float angle) {
+            localRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) {
-                localRotation = m_LocalRotation * q;
-            } else {
-                rotation = q * rotation;
-            }
-        }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
+        // Turns the forward (z) axis towards the point, keeping the up axis as close to world up as possible.
+        public void LookAt(Vector3 worldPosition) {
             Vector3 dir = worldPosition - position;
             if (dir.sqrMagnitude > 1e-10f) {
-                rotation = Quaternion.LookRotation(dir, worldUp);
+                rotation = Quaternion.LookRotation(dir, Vector3.up);
             }
         }
 

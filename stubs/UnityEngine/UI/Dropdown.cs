@@ -10,8 +10,6 @@ namespace UnityEngine.UI {
 
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
 
-        public List<OptionData> options { get { return m_Options; } }
-
         public int value {
             get { return m_Value; }
             set {
@@ -27,7 +25,7 @@ namespace UnityEngine.UI {
             RefreshShownValue();
         }
 
-        public void RefreshShownValue() {
+        void RefreshShownValue() {
             if (m_CaptionText != null) {
                 m_CaptionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
             }

@@ -6,7 +6,7 @@ namespace UnityEngine.UI {
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
         // Whether a click would reach it: interactable, active, enabled and not in a non-interactable CanvasGroup.
-        public bool IsInteractable() {
+        internal bool IsInteractable() {
             if (!m_Interactable || !isActiveAndEnabled) {
                 return false;
             }
