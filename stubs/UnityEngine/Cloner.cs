@@ -94,7 +94,7 @@ namespace UnityEngine {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType) {
                 foreach (FieldInfo f in t.GetFields(flags)) {
-                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0) {
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) {
                         continue;
                     }
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) {
@@ -123,7 +123,7 @@ namespace UnityEngine {
             if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType) {
                 return false;
             }
-            return (t.Attributes & TypeAttributes.Serializable) != 0;
+            return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
         static void CopyFields(object from, object to, Dictionary<object, object> map) {

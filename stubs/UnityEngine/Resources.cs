@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Resources (engine not available here). Assets are what the host registered
-// with Resources.Register; a Sprite that was not registered loads as a blank placeholder.
+// with Resources.Register; art (a Sprite or texture) that was not registered loads as a blank placeholder.
 using System;
 using System.Collections.Generic;
 
@@ -24,12 +24,16 @@ namespace UnityEngine {
             if (assets.TryGetValue(path, out Object asset) && asset != null && type.IsInstanceOfType(asset)) {
                 return asset;
             }
+            Object blank = null;
             if (type == typeof(Sprite)) {
-                var blank = new Sprite();
-                blank.name = path;
-                return blank;
+                blank = new Sprite();
+            } else if (type == typeof(Texture) || type == typeof(Texture2D)) {
+                blank = new Texture2D();
             }
-            return null;
+            if (blank != null) {
+                blank.name = path;
+            }
+            return blank;
         }
 
         internal static void Reset() { assets.Clear(); }
