@@ -86,8 +86,6 @@ namespace UnityEngine.SceneManagement {
             Engine.BeginDefer();
             try {
                 builders[sceneName]();
-            } catch (Exception e) {
-                Debug.LogException(e);
             } finally {
                 buildingScene = previous;
                 Engine.EndDefer(null);
