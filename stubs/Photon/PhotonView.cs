@@ -1,6 +1,7 @@
 // Stand-in for Photon PUN's PhotonView (PUN not available here).
 using System;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using UnityEngine;
 
 /// <summary>
@@ -28,7 +29,12 @@ public class PhotonView : MonoBehaviour {
             MethodInfo method = FindRpcMethod(component.GetType(), methodName, parameters);
             if (method != null) {
                 found = true;
-                method.Invoke(component, parameters);
+                try {
+                    method.Invoke(component, parameters);
+                } catch (TargetInvocationException e) {
+                    // The RPC's own exception surfaces, as with a direct call.
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
             }
         }
         if (!found) {
