@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class GameHost {
-    public const float FrameTime = 0.05f;
+    public const float FrameTime = 0.02f;
 
     private readonly TextWriter output;
 
