@@ -72,7 +72,7 @@ public class CardDragHandler : MonoBehaviour
 		{
 			// Falloff is the drag distance, in canvas units, at which the card reaches scale zero.
 			float num = CardDragScaleFalloff;
-			if (DragDistanceType == DragDistanceType.GARAGE_SCREEN)
+			if (DragDistanceType == DragDistanceType.Short)
 			{
 				// The garage screen halves the distance, so a card there vanishes after 87.5 units
 				// instead of 175.

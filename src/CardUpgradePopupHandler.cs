@@ -51,7 +51,7 @@ public class CardUpgradePopupHandler : MonoBehaviour
 		int level = GlobalAppData.instance.playerProfile.cardCollection[unit.uniqueID].level;
 		int num = level - 1;
 		UpgradeInformation upgradeInfo = GlobalAppData.instance.GetUpgradeInfo(unit.uniqueID, num);
-		levelDisplay.Initialise(level, upgradeInfo.upgInfo.cardCost);
+		levelDisplay.Initialise(level, upgradeInfo.upgInfo.cardCost, null);
 		unitName.text = unit.name;
 		unitCard.Initialise(unit);
 		int totalMaxHealthForLocalPlayer = unit.TotalMaxHealthForLocalPlayer;

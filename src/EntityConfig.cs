@@ -97,7 +97,7 @@ public class EntityConfig
             entityConfig.WeaponConfigs = null;
             entityConfig.SpellConfig = null;
         }
-		else if (entityConfig.CardType == CardType.SingleUnit || entityConfig.CardType == CardType.HeroUnit || entityConfig.CardType == CardType.BaseBuilding || entityConfig.CardType == CardType.SpecialUnit)
+		else if (entityConfig.CardType == CardType.Unit || entityConfig.CardType == CardType.HeroUnit || entityConfig.CardType == CardType.BaseBuilding || entityConfig.CardType == CardType.SpecialUnit)
         {
             entityConfig.WeaponConfigs = new Dictionary<WeaponType, AttackConfig>();
             // Attacks are colon-separated; the first becomes Primary and every later one

@@ -127,7 +127,7 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
 
     protected override void HandleEntityDeployed()
     {
-        if (AddType == AddType.OnSpawn)
+        if (AddType == AddType.OnDeployed)
         {
             AddStatMod();
         }

@@ -34,7 +34,7 @@ public class EntityPool : MonoBehaviour {
 	{
         GameObject tmpEntity = null;
 
-        if(type == EntityTypes.TYPE_BULLET)
+        if(type == EntityTypes.Projectiles)
 		{
 			ProjectileBase tmpuEnt = null;
 
@@ -79,7 +79,7 @@ public class EntityPool : MonoBehaviour {
 	public void AddEntityToContainer(GameObject entity, EntityTypes type)
 	{
 		entity.gameObject.SetActive(false);
-		if(type == EntityTypes.TYPE_BULLET)
+		if(type == EntityTypes.Projectiles)
 		{
 			entity.transform.parent = bulletContainer.transform;
 			// This resets the pool's own localPosition, not the entity's.

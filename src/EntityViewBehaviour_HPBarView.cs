@@ -38,7 +38,7 @@ public class EntityViewBehaviour_HPBarView : EntityBehaviourBase<EntityView> {
         if(!IsEnabled) {
             return;
         }
-        if(ShowType == HPBarShowType.Instant) {
+        if(ShowType == HPBarShowType.Always) {
             CreateHealthBarForEntity();
         }
     }
@@ -54,7 +54,7 @@ public class EntityViewBehaviour_HPBarView : EntityBehaviourBase<EntityView> {
 
         if(IngameUI.Instance != null && !HPBarCreated) {
             bool showHPText = ShowHPText;
-            IngameUI.Instance.CreateHealthBarForEntity(Model.OwnEntity, DestroyType, autoCreated: true, showHPText: showHPText);
+            IngameUI.Instance.CreateHealthBarForEntity(Model.OwnEntity, DestroyType, useOffset: true, showHPText: showHPText);
 			HPBarCreated = true;
         }
     }

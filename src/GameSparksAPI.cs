@@ -5,7 +5,7 @@ using GameSparks.Api;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
-using LuckyBox;
+using static LuckyBox;
 
 /// <summary>
 /// Adapts the backend interface onto GameSparks requests; every call answers through its callbacks,

@@ -120,7 +120,7 @@ public class HealthBar : FillBar
 		ignoredEntity.Model.OnDestroyed -= HandleEntityDestroyed;
 
 		// When the HP Bar is dynamic and should be removed when the corresponding entity is removed
-		if (DestroyType == HPBarDestroyType.Dynamic)
+		if (DestroyType == HPBarDestroyType.Remove)
 			IngameUI.Instance.RemoveHealthBar(this);
 	}
 

@@ -42,3 +42,18 @@ public class OpenLuckyBoxResultData
 
     }
 }
+
+/// <summary>
+/// The contents of an opened lucky box as the loot display shows them: the box, the coins (sc)
+/// and gems (hc) it gave, the coin bonus rate and the cards. (Declared here because a file named
+/// luckyBoxData.cs would clash with this one on case-insensitive file systems.)
+/// </summary>
+public class luckyBoxData
+{
+    public string luckyBoxID;
+    public string luckyBoxName;
+    public int sc;
+    public int hc;
+    public float bonusRate;
+    public luckyBoxCardInfo[] cards;
+}

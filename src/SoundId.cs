@@ -1,0 +1,7 @@
+/// <summary>
+/// Id of an entity's audio source in EntityView.AudioSourcesMapping.
+/// </summary>
+public enum SoundId
+{
+    Move
+}
