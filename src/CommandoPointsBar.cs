@@ -1,4 +1,3 @@
-using GameSparks.RT;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

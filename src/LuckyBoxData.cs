@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleJSON;
 
 /// <summary>
 /// Result of collecting a lucky box; only the box id is carried.

@@ -6,7 +6,6 @@ using System.Collections;
 using GameSparks.Core;
 using GameSparks.Api.Responses;
 using GameSparks.Api.Requests;
-using GameSparks.Generated;
 
 /// <summary>
 /// Photon connection and matchmaking. The most recently awoken launcher becomes Instance.
