@@ -6,7 +6,7 @@ using UnityEngine;
 namespace AssetBundles {
     /// <summary>
     /// The source URL stands for the local folder named by the setting WARZONE_BUNDLES (default
-    /// data under the current directory). A bundle is a subfolder of it whose name matches the
+    /// Application.dataPath, the game's data folder). A bundle is a subfolder of it whose name matches the
     /// bundle name ignoring case (bundle names are lower case), and a text asset is the file
     /// &lt;bundle&gt;/&lt;assetName&gt;.json, e.g. data/DataTable/unitData.json for bundle "datatable".
     /// </summary>
@@ -37,7 +37,7 @@ namespace AssetBundles {
             }
             string root = Environment.GetEnvironmentVariable("WARZONE_BUNDLES");
             if (string.IsNullOrEmpty(root)) {
-                root = "data";
+                root = Application.dataPath;
             }
             localFolder = Path.GetFullPath(root);
             if (!Directory.Exists(localFolder)) {
