@@ -34,7 +34,8 @@ public class GameHost {
     }
 
     /// <summary>
-    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2 | show | quit.
+    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2 | show
+    /// | scene NAME (opens a scene, as the editor does for the tool scenes) | quit.
     /// Returns false on quit.
     /// </summary>
     public bool Execute(string line) {
@@ -62,6 +63,10 @@ public class GameHost {
                 break;
             case "drag":
                 Drag(new Vector3(Number(words, 1), Number(words, 2), 0), new Vector3(Number(words, 3), Number(words, 4), 0));
+                break;
+            case "scene":
+                SceneManager.LoadScene(words[1]);
+                Frame();
                 break;
             case "show":
                 output.Write(Show());
