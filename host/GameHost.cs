@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -34,7 +35,8 @@ public class GameHost {
     }
 
     /// <summary>
-    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2 | show
+    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2
+    /// | drag NAME X Y (from the named object on screen, e.g. a card, to the battlefield) | show
     /// | scene NAME (opens a scene, as the editor does for the tool scenes) | quit.
     /// Returns false on quit.
     /// </summary>
@@ -62,7 +64,12 @@ public class GameHost {
                 Tap(new Vector3(Number(words, 1), Number(words, 2), 0));
                 break;
             case "drag":
-                Drag(new Vector3(Number(words, 1), Number(words, 2), 0), new Vector3(Number(words, 3), Number(words, 4), 0));
+                float x;
+                if (float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)) {
+                    Drag(new Vector3(x, Number(words, 2), 0), new Vector3(Number(words, 3), Number(words, 4), 0));
+                } else {
+                    Drag(words[1], new Vector3(Number(words, 2), Number(words, 3), 0));
+                }
                 break;
             case "scene":
                 SceneManager.LoadScene(words[1]);
@@ -139,6 +146,45 @@ public class GameHost {
         Frame();
     }
 
+    /// <summary>
+    /// A drag that starts on the named object on screen (a card in the hand): pressed there, the object's
+    /// drag handlers get the begin, each move and the end, as Unity's event system hands them; the pointer
+    /// moves to the point of the battlefield and is released.
+    /// </summary>
+    public bool Drag(string name, Vector3 to) {
+        GameObject ui = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+            .Where(c => c is IBeginDragHandler && c.gameObject.name == name && c.gameObject.activeInHierarchy).Select(c => c.gameObject).FirstOrDefault();
+        if (ui == null) {
+            output.WriteLine("nothing to drag named " + name + " on screen");
+            return false;
+        }
+        // UI places are pixels about the screen's centre.
+        Vector3 from = ui.transform.position + new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+        Vector3 end = ScreenPoint(to);
+        Input.SetMousePosition(from);
+        Input.SetMouseButton(0, true);
+        foreach (IBeginDragHandler handler in ui.GetComponents<IBeginDragHandler>()) {
+            handler.OnBeginDrag(new PointerEventData { position = from });
+        }
+        Frame();
+        Vector3 last = from;
+        for (int i = 1; i <= 5; i++) {
+            Vector3 at = Vector3.Lerp(from, end, i / 5f);
+            Input.SetMousePosition(at);
+            foreach (IDragHandler handler in ui.GetComponents<IDragHandler>()) {
+                handler.OnDrag(new PointerEventData { position = at, delta = at - last });
+            }
+            last = at;
+            Frame();
+        }
+        Input.SetMouseButton(0, false);
+        foreach (IEndDragHandler handler in ui.GetComponents<IEndDragHandler>()) {
+            handler.OnEndDrag(new PointerEventData { position = end });
+        }
+        Frame();
+        return true;
+    }
+
     private static Vector3 ScreenPoint(Vector3 world) {
         return Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
     }
@@ -150,6 +196,11 @@ public class GameHost {
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
             if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text)) {
                 view.WriteLine(text.gameObject.name + ": " + text.text);
+            }
+        }
+        foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>()) {
+            if (image.gameObject.activeInHierarchy && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name)) {
+                view.WriteLine(image.gameObject.name + " (" + image.sprite.name + ")");
             }
         }
         foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>()) {

@@ -39,6 +39,7 @@ public class DebugGUI : MonoBehaviour
 
 	public void ToggleDebugMenue()
 	{
+		SetDebugMenuState(!Content.activeInHierarchy);
 	}
 
 	private void SetDebugMenuState(bool newState)
@@ -142,7 +143,7 @@ public class DebugGUI : MonoBehaviour
 
 	private string GetAIState()
 	{
-		bool isOff = Level.Instance.Player2.AI.Enabled;
+		bool isOff = !Level.Instance.Player2.AI.Enabled;
 		if (!isOff)
 		{
 			return "On";
@@ -195,7 +196,7 @@ public class DebugGUI : MonoBehaviour
 
 	public void SetTimeToEnd()
 	{
-        Level.Instance.SetGameTime(175f);
+        Level.Instance.SetGameTime(Level.Instance.GameTime - 5f);
 	}
 
 	public void LeaveGame()

@@ -71,5 +71,6 @@ public abstract class EntityBehaviourBase<T> : MonoBehaviour, IEntityBehaviour<T
 		Model.OnStartMoving -= HandleStartMoving;
 		Model.OnStopMoving -= HandleStopMoving;
 		Model.OnDestroyed -= HandleUnitDesroyed;
+		OnDestroyBehaviour();
 	}
 }

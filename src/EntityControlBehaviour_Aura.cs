@@ -25,9 +25,11 @@ public class EntityControlBehaviour_Aura : EntityBehaviourBase<EntityController>
     {
         foreach (Entity entity in EntitiesInAuraRange)
         {
-            // Removes effect 0 from the model, so cleanup only matches when StatModIndex is 0 and
-            // Target is Model.
-            entity.Model.RemoveStatMod(Model.EntityConfig.StatModEffects[0]);
+            // Takes this aura's effect off where HandleColliderEntered put it.
+            if (Target == StatModTarget.AttackHandlers)
+                entity.Model.AttackHandlers.ForEach(handler => handler.RemoveStatMod(Model.EntityConfig.StatModEffects[StatModIndex]));
+            else
+                entity.Model.RemoveStatMod(Model.EntityConfig.StatModEffects[StatModIndex]);
         }
     }
 

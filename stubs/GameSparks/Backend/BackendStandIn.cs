@@ -104,12 +104,66 @@ namespace GameSparks.Backend {
                     player["lastHeartbeat"] = DateTime.UtcNow.ToString("o");
                     BackendStore.Save();
                     break;
+                case "CC_UpdateMatchResult":
+                    return UpdateMatchResult(player, request);
+                case "CC_UpdateLeaderboardScore":
+                    return UpdateLeaderboardScore(player, request);
                 default:
                     return Error("eventKey", "INVALID");
             }
             return new JObject {
                 ["@class"] = ".LogEventResponse",
                 ["scriptData"] = scriptData
+            };
+        }
+
+        /// <summary>
+        /// A match result: "win" (0 lost, 1 won, 2 draw) and both players' trophies. A win earns 30 trophies, a
+        /// loss costs 30, each moved by a twentieth of the trophy gap (more for beating a stronger opponent, less
+        /// for losing to one) and kept between 10 and 50; a draw changes nothing. The stored count never goes
+        /// below zero. Answers the new total and the change.
+        /// </summary>
+        private static JObject UpdateMatchResult(JObject player, JObject request) {
+            JObject profile = player["profile"] as JObject;
+            if (profile == null || request["win"] == null || request["myTrophies"] == null || request["enemyTrophies"] == null) {
+                return Error("win", "REQUIRED");
+            }
+            int win = (int)request["win"];
+            int gap = (int)request["enemyTrophies"] - (int)request["myTrophies"];
+            int change = win == 1 ? Math.Clamp(30 + gap / 20, 10, 50) : win == 0 ? -Math.Clamp(30 - gap / 20, 10, 50) : 0;
+            int before = (int?)profile["trophies"] ?? 0;
+            int total = Math.Max(0, before + change);
+            profile["trophies"] = total;
+            BackendStore.Save();
+            return new JObject {
+                ["@class"] = ".LogEventResponse",
+                ["scriptData"] = new JObject { ["result"] = new JObject { ["totalTrophies"] = total, ["earnedTrophies"] = total - before } }
+            };
+        }
+
+        /// <summary>
+        /// The player's entry in "TrophiesLeaderboard" (name and "trophies") takes the posted score; the board
+        /// stays sorted best first.
+        /// </summary>
+        private static JObject UpdateLeaderboardScore(JObject player, JObject request) {
+            if (request["trophies"] == null) {
+                return Error("trophies", "REQUIRED");
+            }
+            JObject boards = (JObject)BackendStore.State["leaderboards"];
+            JArray board = boards["TrophiesLeaderboard"] as JArray ?? new JArray();
+            var entries = new System.Collections.Generic.List<JToken>(board);
+            entries.RemoveAll(e => (string)e["userId"] == sessionPlayerId);
+            entries.Add(new JObject {
+                ["userId"] = sessionPlayerId,
+                ["userName"] = (string)player["profile"]?["username"] ?? "",
+                ["trophies"] = (int)request["trophies"]
+            });
+            entries.Sort((a, b) => ((int)b["trophies"]).CompareTo((int)a["trophies"]));
+            boards["TrophiesLeaderboard"] = new JArray(entries);
+            BackendStore.Save();
+            return new JObject {
+                ["@class"] = ".LogEventResponse",
+                ["scriptData"] = new JObject()
             };
         }
 
