@@ -52,7 +52,7 @@ public static class Prefabs {
     /// deploy timer when it takes time to deploy. Weapons get an attack handler each (with its range, min range, projectiles and muzzle), the
     /// Attacking behaviour, a weapon view and the range indicator. Movers walk: ground units follow the lane path,
     /// air units fly to the waypoint; they aggro (when armed), run the unit tree (artillery tree with a min range)
-    /// and move with a stop distance; armed buildings run the building tree. A lifetime drains health; a spawn unit
+    /// and move with a stop distance; buildings run the building tree. A lifetime drains health; a spawn unit
     /// id spawns; stat mods with a range are auras (attack speed on the attack handlers, else on the model), the
     /// others are added on deploy (or on the side switch for base buildings); a building with none of these makes
     /// energy.
@@ -127,7 +127,7 @@ public static class Prefabs {
             root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = artillery ? "Artillery" : "DummyUnit";
             root.AddComponent<EntityViewBehaviour_Moving>().MinDistanceColliderRelay =
                 Range("StopDistance", root.transform, unit.stopAtRange).GetComponent<Triggerable2DColliderRelay>();
-        } else if (attacks.Length > 0) {
+        } else {
             root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = "DummyBuilding";
         }
 
