@@ -443,7 +443,7 @@ public class BackendManager : MonoBehaviour {
         int day = (int)now.DayOfWeek;
         int hour = now.Hour;
 
-        storeScheduleConfig sConfig = appData.storeScheduleConfigData.Find(x => ((x.startDay == day) && (x.startHour < hour)));
+        storeScheduleConfig sConfig = appData.storeScheduleConfigData.Find(x => ((x.startDay == day) && (x.startHour <= hour)));
         if (sConfig != null)
             return sConfig.bundleID;
         return 1;

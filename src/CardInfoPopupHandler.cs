@@ -76,9 +76,8 @@ public class CardInfoPopupHandler : MonoBehaviour
 			}
 		}
 		UpgradeInformation upgradeInfo = GlobalAppData.instance.GetUpgradeInfo(unit.uniqueID);
-		// Costs are indexed by rarity and then by current level. The lookup happens before the
-		// max-level check, so the level must stay within the cost table.
-		UpgradeCostData upgradeCostData = GlobalAppData.instance.upgrades[upgradeInfo.unit.rarity].upgradeCosts[upgradeInfo.cardInfo.level];
+		// The cost of the next level; null at max level, where the checks below don't read it.
+		UpgradeCostData upgradeCostData = upgradeInfo.upgInfo;
 		// Upgrading needs three things: below max level, enough owned cards, and enough soft
 		// currency.
 		upgradeButton.interactable = (upgradeInfo.cardInfo.level < GlobalAppData.instance.upgrades[upgradeInfo.unit.rarity].MaxLevel && upgradeInfo.cardInfo.owned >= upgradeCostData.cardCost && GlobalAppData.instance.playerProfile.softCurrency >= upgradeCostData.scCost);

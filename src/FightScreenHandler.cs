@@ -123,8 +123,8 @@ public class FightScreenHandler : ScreenHandlerBase
     public void SetPlayerName()
     {
         var newusername = " ";
-        // The name is read from an InputField component on this same GameObject.
-        var inputFiled = this.GetComponent<InputField>();
+        // The name is read from the name input that Initialise shows.
+        var inputFiled = this.Inp_PlayerName;
         newusername = inputFiled.text;
 
         GlobalAppData.instance.playerProfile.username = newusername;

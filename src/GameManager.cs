@@ -79,6 +79,7 @@ public class GameManager : Photon.PunBehaviour {
     void Start()
     {
         NetLauncher.Instance.OnLobbyJoined += HandleLobbyJoined;
+        StartCoroutine(RunHeartbeat());
     }
 
     private void HandleLobbyJoined()

@@ -334,6 +334,7 @@ internal class GameSparksAPI : IBackendAPI
 						// text throws inside the handler.
 						ladderInfo.endTime = DateTime.Parse(seasonInfo.nextTriggeringTime);
 						ladderInfo.bEnded = !seasonInfo.isRunning;
+						ladderInfo.leaderboard = new List<LadderEntry>();
 						getLeaderboardResult.ladder = ladderInfo;
 						resultCallback(getLeaderboardResult);
 					}

@@ -170,7 +170,7 @@ public class GlobalAppData : MonoBehaviour
 
 	public void PopulateCurrentDeckWithDefaultCards(System.Action<bool> callback)
 	{
-		playerProfile.hands[activeDeckIndex].unitIDs = defaultHandIDs;
+		playerProfile.hands[activeDeckIndex].unitIDs = new List<string>(defaultHandIDs);
 
 		SaveProfileToServer(callback);
 	}
@@ -368,7 +368,7 @@ public class GlobalAppData : MonoBehaviour
 			var tasks = new List<IEnumerator>();
 			AddTask<attackData>(tasks, weapons);
 			AddTask<unitData>(tasks, units);
-			AddTask<attackData>(tasks, weapons);
+			AddTask<boxStore>(tasks, boxStoreData);
 			AddTask<damageData>(tasks, projectiles);
 			AddTask<StatModData>(tasks, statMods);
 			AddTask<CommanderData>(tasks, commanderData);

@@ -68,7 +68,7 @@ public class LootCrateDisplayHandler : MonoBehaviour
         {
             str = span.Hours + " HOURS " + span.Minutes + " MINUTES";
         }
-        else if (span.Minutes > 1)
+        else if (span.Minutes >= 1)
         {
             str = span.Minutes + " MINUTES";
         }

@@ -26,9 +26,10 @@ public class StatHandler : MonoBehaviour
 	{
 		float num = Mathf.Lerp(startValue, targetValue, lerpVal);
 		lerpVal += 0.1f;
-		if (lerpVal == 1f)
+		if (num == targetValue)
 		{
-			CancelInvoke("CountUpSc");
+			CancelInvoke("CountUp");
+			lerpVal = 0f;
 		}
 		textField.text = num.ToString("F0");
 	}

@@ -26,12 +26,16 @@ public class XPDisplayHandler : MonoBehaviour
 
 	public void UpdateXPDisplay(float xp = -1f)
 	{
+		if (xp < 0f)
+		{
+			xp = xpAmount = GlobalAppData.instance.playerProfile.xp;
+		}
 		playerLevelConfig playerLevelInfo = GlobalAppData.instance.GetPlayerLevelInfo();
 		lvlTF.text = playerLevelInfo.playerLevel.ToString();
-		xpTF.text = GlobalAppData.instance.playerProfile.xp + " / " + playerLevelInfo.xpNext;
+		xpTF.text = (int)xp + " / " + playerLevelInfo.xpNext;
 		// Fill is progress within the current level. Example: base 100, next 200, xp 150 gives
 		// 0.5.
-		float fillAmount = (float)(GlobalAppData.instance.playerProfile.xp - playerLevelInfo.xpBase) / (float)(playerLevelInfo.xpNext - playerLevelInfo.xpBase);
+		float fillAmount = (xp - playerLevelInfo.xpBase) / (float)(playerLevelInfo.xpNext - playerLevelInfo.xpBase);
 		xpFillBar.fillAmount = fillAmount;
 	}
 

@@ -104,12 +104,35 @@ namespace GameSparks.Backend {
                     player["lastHeartbeat"] = DateTime.UtcNow.ToString("o");
                     BackendStore.Save();
                     break;
+                case "CC_GetLuckyBoxStatus":
+                    return ScriptData(LuckyBoxes.Status(player));
+                case "CC_CollectLuckyBox":
+                    return ScriptData(LuckyBoxes.Collect(player, request));
+                case "CC_OpenLuckyBox":
+                    return ScriptData(LuckyBoxes.Open(player, request));
+                case "CC_GetSeasonInfo":
+                    return ScriptData(Seasons.Info());
+                case "CC_UpdateLeaderboardScore":
+                    return ScriptData(Seasons.UpdateScore(player, request));
                 default:
                     return Error("eventKey", "INVALID");
             }
             return new JObject {
                 ["@class"] = ".LogEventResponse",
                 ["scriptData"] = scriptData
+            };
+        }
+
+        /// <summary>
+        /// An event script's answer (EventAnswer): an error as it is, else the response's script data.
+        /// </summary>
+        private static JObject ScriptData(JObject answer) {
+            if (answer["error"] != null) {
+                return answer;
+            }
+            return new JObject {
+                ["@class"] = ".LogEventResponse",
+                ["scriptData"] = answer
             };
         }
 
