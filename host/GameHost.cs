@@ -143,30 +143,54 @@ public class GameHost {
         return Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
     }
 
-    /// <summary>The player's view: the scene and every text on screen.</summary>
+    /// <summary>The player's view: the scene and every text on screen; a button with a picture shows its art's name.</summary>
     public string Show() {
         StringWriter view = new StringWriter();
         view.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
-            if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text)) {
+            if (text.gameObject.activeInHierarchy && OnScreen(text) && !string.IsNullOrEmpty(text.text)) {
                 view.WriteLine(text.gameObject.name + ": " + text.text);
             }
         }
         foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>()) {
-            if (field.gameObject.activeInHierarchy) {
+            if (field.gameObject.activeInHierarchy && OnScreen(field)) {
                 view.WriteLine(field.gameObject.name + " [" + field.text + "]");
             }
         }
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
-            if (button.gameObject.activeInHierarchy) {
-                view.WriteLine("<" + button.gameObject.name + (button.interactable ? "" : " (off)") + ">");
+            if (button.gameObject.activeInHierarchy && OnScreen(button)) {
+                string picture = Picture(button);
+                view.WriteLine("<" + button.gameObject.name + (picture != null ? " " + picture : "") + (button.interactable ? "" : " (off)") + ">");
             }
         }
         return view.ToString();
     }
 
+    /// <summary>The topmost (last made) active component on screen of that name; a button is also named by its picture.</summary>
     private static T Active<T>(string name) where T : Component {
-        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.gameObject.name == name && c.gameObject.activeInHierarchy);
+        return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault(c => (c.gameObject.name == name || (c is Button b && Picture(b) == name))
+            && c.gameObject.activeInHierarchy && OnScreen(c));
+    }
+
+    /// <summary>The art a button shows: the sprite of its first image that has one (art loads blank, named by its path).</summary>
+    private static string Picture(Button button) {
+        foreach (Image image in button.GetComponentsInChildren<Image>()) {
+            if (image.sprite != null) {
+                return image.sprite.name.Substring(image.sprite.name.LastIndexOf('/') + 1);
+            }
+        }
+        return null;
+    }
+
+    /// <summary>UI (under a RectTransform) is on screen when it lies within the screen's rectangle, centred on the canvas.</summary>
+    private static bool OnScreen(Component c) {
+        for (Transform t = c.transform; t != null; t = t.parent) {
+            if (t is RectTransform) {
+                Vector3 p = c.transform.position;
+                return Mathf.Abs(p.x) <= Screen.width / 2f && Mathf.Abs(p.y) <= Screen.height / 2f;
+            }
+        }
+        return true;
     }
 
     private static float Number(string[] words, int index) {

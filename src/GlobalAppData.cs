@@ -176,16 +176,12 @@ public class GlobalAppData : MonoBehaviour
 	}
 
 	/// <summary>
-	/// One stored callback for all saves. A save with no callback keeps the previous one, so that
-	/// earlier caller's callback fires again when this save finishes.
+	/// One stored callback: each save's own, so a save with none calls none when it finishes.
 	/// </summary>
 	System.Action<bool> saveProfileCallback;
 	public void SaveProfileToServer( System.Action<bool> callback = null)
 	{
-		if (callback != null)
-		{
-			saveProfileCallback = callback;
-		}
+		saveProfileCallback = callback;
 
 		// The overlay is hidden in SaveProfileCallback whether the save succeeds or fails.
 		if( UIManager.instance != null)
