@@ -303,15 +303,20 @@ public static class Prefabs {
         return point;
     }
 
-    /// <summary>Bar over an entity: a slider with the team-coloured fill and background, HP and level texts, hero stage icons.</summary>
+    /// <summary>
+    /// Bar over an entity, placed from the bottom left of its root: a slider with the team-coloured fill and
+    /// background, HP and level texts, hero stage icons.
+    /// </summary>
     private static GameObject BuildHealthBar() {
         GameObject bar = UiAsset("HealthBar");
+        RectTransform place = (RectTransform)bar.transform;
+        place.anchorMin = place.anchorMax = Vector2.zero;
         HealthBar healthBar = bar.AddComponent<HealthBar>();
         Set(healthBar, "fillbar", bar.AddComponent<Slider>());
         Set(healthBar, "healthbar", Add<Image>("Fill", bar.transform));
         Set(healthBar, "healthbarBG", Add<Image>("Background", bar.transform));
         Set(healthBar, "TxtHPs", Label("HP", bar.transform));
-        Set(healthBar, "TxtLevel", Label("Level", bar.transform));
+        Set(healthBar, "TxtLevel", Label("UnitLevel", bar.transform));
         List<Image> heroIcons = new List<Image>();
         for (int i = 0; i < 3; i++) {
             heroIcons.Add(Add<Image>("HeroStage" + (i + 1), bar.transform));

@@ -398,8 +398,8 @@ public class EntityModel : MonoBehaviour {
         // DamageOverTime and Stun replace an existing mod of that name so they don't stack. Other
         // ailments are added.
         if (statAilment != string.Empty && statAilment != null) {
-            // The ailment's origin is the player owning this entity, not the attacker.
-            OriginDefinition defOrigin = OriginDefinition.GetStandardPlayerOrigin(Level.Instance.GetPlayerForSlot(PlayerSlotBelongingTo));
+            // The ailment's origin is the attacking player, so its ticks are credited to them.
+            OriginDefinition defOrigin = OriginDefinition.GetStandardPlayerOrigin(Level.Instance.GetPlayerForSlot(damage.SlotDealingDamage));
             if(statAilment == "DamageOverTime" || statAilment == "Stun") {
                 StatModSystem.OverrideStatMod(def.StatMod, defOrigin);
             }       else {

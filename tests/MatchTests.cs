@@ -15,10 +15,10 @@ public class MatchTests
     private string stateFolder;
 
     /// <summary>
-    /// A new player goes through the tutorial to the menu and starts a match as the fight screen's button does;
-    /// unless the computer is to play, the debug menu switches it off at once.
+    /// A new player goes through the tutorial to the menu and starts a match with the fight screen's button (any
+    /// arena) or as it does (a short arena); unless the computer is to play, the debug menu switches it off at once.
     /// </summary>
-    private GameHost StartMatch(bool computer = false)
+    private GameHost StartMatch(bool computer = false, bool button = false)
     {
         stateFolder = TestGame.NewStateFolder();
         GameHost host = TestGame.Start(stateFolder, Guid.NewGuid().ToString("N"));
@@ -31,7 +31,15 @@ public class MatchTests
         host.Click("Confirm");
         host.Wait(1);
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
-        GameManager.Instance.StartSinglePlayerGame(0);
+        if (button)
+        {
+            host.Click("SinglePlayer");
+        }
+        else
+        {
+            // What the button calls, for one of the two short arenas the tests' places are on.
+            GameManager.Instance.StartSinglePlayerGame((int)GameManager.GameModes.deathmatch);
+        }
         host.Wait(0.5f);
         if (!computer)
         {
@@ -83,7 +91,7 @@ public class MatchTests
     [Fact]
     public void SinglePlayerMatchStartsWithBuildingsDropZonesAndARunningClock()
     {
-        GameHost host = StartMatch(computer: true);
+        GameHost host = StartMatch(computer: true, button: true);
 
         Assert.Contains(SceneManager.GetActiveScene().name, Arenas);
         Assert.Equal(GameState.Running, Level.Instance.CurrentGameState);
@@ -220,6 +228,11 @@ public class MatchTests
         Assert.Contains(relay, Own.OwnedEntities);
         // The commander (General Hale) charges from the damage the player's units take.
         Assert.True(Own.HeroEnergy > 0);
+
+        // When the time is up, the player leads by that point and wins.
+        host.Click("SetTimeToEnd");
+        host.Wait(5.5f);
+        Assert.Equal("Victory", Text("Result"));
     }
 
     [Fact]
@@ -344,7 +357,10 @@ public class MatchTests
         host.Wait(0.2f);
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
 
-        GameManager.Instance.StartSinglePlayerGame(0);
+        // The menu reveals the won match's reward box, then the next match is lost.
+        host.Wait(40);
+        Assert.Empty(GlobalAppData.instance.DEBUG_ListMatchReward);
+        Assert.True(host.Click("SinglePlayer"));
         host.Wait(0.5f);
         host.Key(KeyCode.D);
         host.Click("LoseGame");
