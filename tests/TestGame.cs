@@ -31,6 +31,8 @@ public static class TestGame {
         host.Wait(3);
         host.Key(KeyCode.Space);
         host.Wait(0.5f);
+        host.Click("Next");
+        host.Click("Next");
         host.Type("Name", name);
         host.Click("Confirm");
         host.Wait(1);
