@@ -18,7 +18,10 @@ public static class MatchScenes {
         SceneManager.RegisterScene("OneVsOneLongMatchWinter", () => BuildArena(24f));
     }
 
-    /// <summary>The loading text over a background whose fade-in is its first state; its finishing state only follows an opponent.</summary>
+    /// <summary>
+    /// The loading text over a background whose fade-in is its first state; its finishing state ("Finished") is
+    /// not reached here, the arena's load replaces the scene.
+    /// </summary>
     private static void BuildLoadToMatch() {
         LoadToMatchUIHandler handler = Add<LoadToMatchUIHandler>("LoadToMatch");
         handler.Txt_LoadingText = Label("LoadingText", handler.transform, "Searching for an opponent...");

@@ -363,7 +363,7 @@ public static class Prefabs {
     }
 
     /// <summary>A data table of the game's data folder, read into the game's row type as the game's loader does.</summary>
-    public static List<T> Table<T>(string name) where T : new() {
+    private static List<T> Table<T>(string name) where T : new() {
         string path = Path.Combine(Application.dataPath, "DataTable", name + ".json");
         if (!File.Exists(path)) {
             return new List<T>();
