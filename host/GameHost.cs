@@ -34,8 +34,8 @@ public class GameHost {
     }
 
     /// <summary>
-    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | tap X Y | drag X1 Y1 X2 Y2 | show
-    /// | scene NAME (opens a scene, as the editor does for the tool scenes) | quit.
+    /// Commands: wait SECONDS | key NAME | click BUTTON | type FIELD TEXT | select DROPDOWN OPTION | tap X Y
+    /// | drag X1 Y1 X2 Y2 | show | scene NAME (opens a scene, as the editor does for the tool scenes) | quit.
     /// Returns false on quit.
     /// </summary>
     public bool Execute(string line) {
@@ -57,6 +57,9 @@ public class GameHost {
                 break;
             case "type":
                 Type(words[1], words.Length > 2 ? line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2] : "");
+                break;
+            case "select":
+                Select(words[1], words.Length > 2 ? line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries)[2] : "");
                 break;
             case "tap":
                 Tap(new Vector3(Number(words, 1), Number(words, 2), 0));
@@ -93,7 +96,16 @@ public class GameHost {
             output.WriteLine("no button " + name + " on screen");
             return false;
         }
-        bool pressed = button.Press();
+        bool pressed;
+        try {
+            pressed = button.Press();
+        } catch (Exception e) {
+            // As Unity's event system does, a failing handler is logged and the game goes on.
+            Debug.LogException(e);
+            output.WriteLine("button " + name + " failed: " + e.Message);
+            Frame();
+            return false;
+        }
         if (!pressed) {
             output.WriteLine("button " + name + " is not active");
         }
@@ -112,6 +124,21 @@ public class GameHost {
         Action endEdit;
         if (Scenes.EndEdit.TryGetValue(field, out endEdit)) {
             endEdit();
+        }
+        Frame();
+        return true;
+    }
+
+    /// <summary>Picks the option with that text in the active dropdown of that name, as the player would.</summary>
+    public bool Select(string name, string option) {
+        Dropdown dropdown = Active<Dropdown>(name);
+        if (dropdown == null) {
+            output.WriteLine("no dropdown " + name + " on screen");
+            return false;
+        }
+        if (!dropdown.Select(option)) {
+            output.WriteLine("dropdown " + name + " has no option " + option);
+            return false;
         }
         Frame();
         return true;
@@ -143,7 +170,7 @@ public class GameHost {
         return Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
     }
 
-    /// <summary>The player's view: the scene and every text on screen.</summary>
+    /// <summary>The player's view: the scene, every text on screen and the units on the battlefield.</summary>
     public string Show() {
         StringWriter view = new StringWriter();
         view.WriteLine("[" + SceneManager.GetActiveScene().name + "]");
@@ -160,6 +187,13 @@ public class GameHost {
         foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>()) {
             if (button.gameObject.activeInHierarchy) {
                 view.WriteLine("<" + button.gameObject.name + (button.interactable ? "" : " (off)") + ">");
+            }
+        }
+        foreach (Entity unit in UnityEngine.Object.FindObjectsOfType<Entity>()) {
+            if (unit.gameObject.activeInHierarchy && unit.Model != null) {
+                Vector3 at = unit.transform.position;
+                view.WriteLine(string.Format(CultureInfo.InvariantCulture, "unit {0} {1} at ({2:0.0}, {3:0.0}) health {4:0} {5}",
+                    unit.name, unit.Model.PlayerSlotBelongingTo, at.x, at.y, unit.Model.CurrentHealth.AsFloat(), unit.Model.CurrentActionState));
             }
         }
         return view.ToString();

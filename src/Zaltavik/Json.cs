@@ -10,13 +10,14 @@ namespace Zaltavik {
     /// List&lt;object&gt; (arrays), string, long (whole numbers), double (other numbers), bool or
     /// null, and gives null for text that is not valid JSON. Serialize writes dictionaries, lists,
     /// strings, numbers and bools as JSON; any other value is written as its ToString() text.
+    /// Zero characters after the text (what is left of a fixed-size read buffer) end it.
     /// </summary>
     public static class Json {
         public static object Deserialize(string json) {
             if (json == null) {
                 return null;
             }
-            Parser parser = new Parser(json);
+            Parser parser = new Parser(json.TrimEnd('\0'));
             try {
                 object value = parser.ParseValue();
                 parser.SkipWhitespace();

@@ -104,12 +104,41 @@ namespace GameSparks.Backend {
                     player["lastHeartbeat"] = DateTime.UtcNow.ToString("o");
                     BackendStore.Save();
                     break;
+                case "CC_UpdateDataTable":
+                    return UpdateDataTable(request);
                 default:
                     return Error("eventKey", "INVALID");
             }
             return new JObject {
                 ["@class"] = ".LogEventResponse",
                 ["scriptData"] = scriptData
+            };
+        }
+
+        /// <summary>
+        /// The data tool's upload: "data" (a sheet as JSON text) is stored in the state's
+        /// "dataTables" under "tableName", replacing the table stored before.
+        /// </summary>
+        private static JObject UpdateDataTable(JObject request) {
+            string tableName = (string)request["tableName"];
+            if (string.IsNullOrEmpty(tableName)) {
+                return Error("tableName", "REQUIRED");
+            }
+            JToken table;
+            try {
+                table = JsonText.Parse((string)request["data"] ?? "");
+            } catch (Newtonsoft.Json.JsonReaderException) {
+                return Error("data", "INVALID");
+            }
+            JObject state = BackendStore.State;
+            if (state["dataTables"] == null) {
+                state["dataTables"] = new JObject();
+            }
+            state["dataTables"][tableName] = table;
+            BackendStore.Save();
+            return new JObject {
+                ["@class"] = ".LogEventResponse",
+                ["scriptData"] = new JObject()
             };
         }
 

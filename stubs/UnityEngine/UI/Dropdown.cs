@@ -25,6 +25,16 @@ namespace UnityEngine.UI {
             RefreshShownValue();
         }
 
+        // Host side: the player picks the option with this text; false when there is none.
+        public bool Select(string text) {
+            int index = m_Options.FindIndex(o => o.text == text);
+            if (index < 0) {
+                return false;
+            }
+            value = index;
+            return true;
+        }
+
         void RefreshShownValue() {
             if (m_CaptionText != null) {
                 m_CaptionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
