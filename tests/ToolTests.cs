@@ -9,34 +9,34 @@ using Xunit;
 public class ToolTests
 {
     [Fact]
-    public void EntityTestSceneSpawnsAUnitSwitchesItsMovingOffAndOnAndDestroysIt()
+    public void EntityTestSceneSpawnsADataUnitSwitchesItsMovingOffAndOnAndDestroysIt()
     {
         GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test");
         host.Wait(3);
         host.Execute("scene " + ToolScenes.EntityTest);
         host.Frame();
         Assert.True(host.Select("Entity", "ud_1_01"));
-        Assert.True(host.Select("Entity", "TestTank"));
         host.Select("Player", "Player2");
         host.Type("PosY", "-8");
         Assert.True(host.Click("Spawn"));
 
-        Entity tank = EntityIntegrationTest.Instance.TestedEntity;
-        Assert.Equal(PlayerSlot.Player2, tank.Model.PlayerSlotBelongingTo);
-        Assert.Equal(-8f, tank.transform.position.y);
+        Entity unit = EntityIntegrationTest.Instance.TestedEntity;
+        Assert.Equal("ud_1_01", unit.Model.EntityConfig.UniqueID);
+        Assert.Equal(PlayerSlot.Player2, unit.Model.PlayerSlotBelongingTo);
+        Assert.Equal(-8f, unit.transform.position.y);
         host.Wait(3);
-        Assert.Equal(EntityActionState.Moving, tank.Model.CurrentActionState);
-        float y = tank.transform.position.y;
+        Assert.Equal(EntityActionState.Moving, unit.Model.CurrentActionState);
+        float y = unit.transform.position.y;
         Assert.True(y > -8f);
 
         host.Select("Behaviour", "MoveAlongPath");
         host.Click("Deactivate");
-        y = tank.transform.position.y;
+        y = unit.transform.position.y;
         host.Wait(1);
-        Assert.Equal(y, tank.transform.position.y);
+        Assert.Equal(y, unit.transform.position.y);
         host.Click("Activate");
         host.Wait(1);
-        Assert.True(tank.transform.position.y > y);
+        Assert.True(unit.transform.position.y > y);
 
         host.Click("Destroy");
         Assert.True(EntityIntegrationTest.Instance.TestedEntity == null);
@@ -44,15 +44,25 @@ public class ToolTests
     }
 
     [Fact]
-    public void EntityTestSceneRefusesAnUnknownId()
+    public void EntityTestSceneSpawnsATestDummyWithItsOwnConfigAndRefusesAnUnknownId()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-unknown");
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-dummy");
         host.Wait(3);
         host.Execute("scene " + ToolScenes.EntityTest);
+        host.Frame();
 
         Assert.Throws<ArgumentException>(() => EntityIntegrationTest.Instance.SpawnUnit("NoSuchUnit", PlayerSlot.Player1, Vector3.zero));
         host.Frame();
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Entity>());
+
+        host.Select("Entity", "TestFlying");
+        host.Click("Spawn");
+        Entity dummy = EntityIntegrationTest.Instance.TestedEntity;
+        Assert.Equal(UnitType.Air, dummy.Model.EntityConfig.UnitType);
+        Assert.Equal(200, dummy.Model.MaxHealth);
+        host.Wait(5);
+        Assert.Equal(EntityActionState.Idle, dummy.Model.CurrentActionState);
+        Assert.True(dummy.transform.position.y > 4f);
     }
 
     [Fact]
