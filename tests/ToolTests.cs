@@ -91,7 +91,8 @@ public class ToolTests
         File.WriteAllText(Path.Combine(bundles, "DataVersion.json"), "{\"version\":9}\n");
         string before = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(folder);
-        try {
+        try
+        {
             int version = 0;
             Assert.True(AlmeliaUtility.LoadDataVersionFile(ref version));
             Assert.Equal(9, version);
@@ -99,7 +100,9 @@ public class ToolTests
             Assert.True(AlmeliaUtility.IncreaseDataVersionFile());
             AlmeliaUtility.LoadDataVersionFile(ref version);
             Assert.Equal(10, version);
-        } finally {
+        }
+        finally
+        {
             Directory.SetCurrentDirectory(before);
         }
     }
