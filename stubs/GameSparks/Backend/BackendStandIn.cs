@@ -116,6 +116,8 @@ namespace GameSparks.Backend {
                     return ScriptData(Seasons.Info());
                 case "CC_UpdateLeaderboardScore":
                     return ScriptData(Seasons.UpdateScore(player, request));
+                case "CC_UpdateDataTable":
+                    return ScriptData(UpdateDataTable(request));
                 default:
                     return Error("eventKey", "INVALID");
             }
@@ -136,6 +138,30 @@ namespace GameSparks.Backend {
                 ["@class"] = ".LogEventResponse",
                 ["scriptData"] = answer
             };
+        }
+
+        /// <summary>
+        /// The data tool's upload: "data" (a sheet as JSON text) is stored in the state's
+        /// "dataTables" under "tableName", replacing the table stored before.
+        /// </summary>
+        private static JObject UpdateDataTable(JObject request) {
+            string tableName = (string)request["tableName"];
+            if (string.IsNullOrEmpty(tableName)) {
+                return EventAnswer.Refused("tableName", "REQUIRED");
+            }
+            JToken table;
+            try {
+                table = JsonText.Parse((string)request["data"] ?? "");
+            } catch (Newtonsoft.Json.JsonReaderException) {
+                return EventAnswer.Refused("data", "INVALID");
+            }
+            JObject state = BackendStore.State;
+            if (state["dataTables"] == null) {
+                state["dataTables"] = new JObject();
+            }
+            state["dataTables"][tableName] = table;
+            BackendStore.Save();
+            return new JObject();
         }
 
         /// <summary>

@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+// Jobs 21 to 23: the entity test scene, the data-table upload, the data version file.
+public class ToolTests
+{
+    [Fact]
+    public void EntityTestSceneSpawnsADataUnitSwitchesItsMovingOffAndOnAndDestroysIt()
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        host.Frame();
+        Assert.True(host.Select("Entity", "ud_1_01"));
+        host.Select("Player", "Player2");
+        host.Type("PosY", "-8");
+        Assert.True(host.Click("Spawn"));
+
+        Entity unit = EntityIntegrationTest.Instance.TestedEntity;
+        Assert.Equal("ud_1_01", unit.Model.EntityConfig.UniqueID);
+        Assert.Equal(PlayerSlot.Player2, unit.Model.PlayerSlotBelongingTo);
+        Assert.Equal(-8f, unit.transform.position.y);
+        host.Wait(3);
+        Assert.Equal(EntityActionState.Moving, unit.Model.CurrentActionState);
+        float y = unit.transform.position.y;
+        Assert.True(y > -8f);
+
+        host.Select("Behaviour", "MoveAlongPath");
+        host.Click("Deactivate");
+        y = unit.transform.position.y;
+        host.Wait(1);
+        Assert.Equal(y, unit.transform.position.y);
+        host.Click("Activate");
+        host.Wait(1);
+        Assert.True(unit.transform.position.y > y);
+
+        host.Click("Destroy");
+        Assert.True(EntityIntegrationTest.Instance.TestedEntity == null);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Entity>());
+    }
+
+    [Fact]
+    public void EntityTestSceneSpawnsATestDummyWithItsOwnConfigAndRefusesAnUnknownId()
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-dummy");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        host.Frame();
+
+        Assert.Throws<ArgumentException>(() => EntityIntegrationTest.Instance.SpawnUnit("NoSuchUnit", PlayerSlot.Player1, Vector3.zero));
+        host.Frame();
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Entity>());
+
+        host.Select("Entity", "TestFlying");
+        host.Click("Spawn");
+        Entity dummy = EntityIntegrationTest.Instance.TestedEntity;
+        Assert.Equal(UnitType.Air, dummy.Model.EntityConfig.UnitType);
+        Assert.Equal(200, dummy.Model.MaxHealth);
+        host.Wait(5);
+        Assert.Equal(EntityActionState.Idle, dummy.Model.CurrentActionState);
+        Assert.True(dummy.transform.position.y > 4f);
+    }
+
+    [Fact]
+    public void UploadSendsTheListedTablesOfTheDataFolderToTheBackend()
+    {
+        string state = TestGame.NewStateFolder();
+        GameHost host = TestGame.Start(state, "upload");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.DataUpdater);
+        Assert.True(host.Click("UpdateAll"));
+        host.Wait(0.5f);
+
+        JObject tables = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(state, "backend.json")))["dataTables"];
+        Assert.Equal(new[] { "CommanderData", "GlobalVariables", "arenaData", "boxStore", "playerLevelConfig", "unitData" },
+            tables.Properties().Select(p => p.Name).OrderBy(n => n, StringComparer.Ordinal));
+        JArray units = JArray.Parse(File.ReadAllText(Path.Combine(Application.dataPath, "DataTable", "unitData.json")));
+        Assert.True(JToken.DeepEquals(units, tables["unitData"]));
+    }
+
+    [Fact]
+    public void DataVersionFileIsReadAndBumpedInThePlatformsBundleFolder()
+    {
+        string folder = TestGame.NewStateFolder();
+        string bundles = Path.Combine(folder, "AssetBundles", AssetBundles.Utility.GetPlatformName());
+        Directory.CreateDirectory(bundles);
+        File.WriteAllText(Path.Combine(bundles, "DataVersion.json"), "{\"version\":9}\n");
+        string before = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(folder);
+        try
+        {
+            int version = 0;
+            Assert.True(AlmeliaUtility.LoadDataVersionFile(ref version));
+            Assert.Equal(9, version);
+
+            Assert.True(AlmeliaUtility.IncreaseDataVersionFile());
+            AlmeliaUtility.LoadDataVersionFile(ref version);
+            Assert.Equal(10, version);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(before);
+        }
+    }
+}
