@@ -44,6 +44,23 @@ public static class Prefabs {
         }
     }
 
+    /// <summary>An entity's model, controller and view on its prefab's root, with the effects its view spawns.</summary>
+    public static EntityModel EntityParts(GameObject root, List<PrefabMapping> effects) {
+        Entity entity = root.AddComponent<Entity>();
+        EntityModel model = entity.Model = root.AddComponent<EntityModel>();
+        model.RootObject = root;
+        model.Body = Object("Body", root.transform);
+        model.AttackHandlers = new List<AttackHandler>();
+        model.MaterialsPerRenderer = new List<MaterialsForRendererDefintion>();
+        EntityController controller = entity.Controller = root.AddComponent<EntityController>();
+        controller.Model = model;
+        EntityView view = entity.View = root.AddComponent<EntityView>();
+        view.Model = model;
+        view.AudioSourcesMapping = new List<AudioSourceMapping>();
+        view.PrefabMapping = effects;
+        return model;
+    }
+
     /// <summary>
     /// The rule: every unit has a body (a box, none for spells), a rigidbody, the relay its move behaviours listen
     /// on, a photon view, model, controller and view. Spells only shoot their projectiles. Everything else deploys,
@@ -75,18 +92,7 @@ public static class Prefabs {
         }
         Relay(root);
         root.AddComponent<PhotonView>();
-        Entity entity = root.AddComponent<Entity>();
-        EntityModel model = entity.Model = root.AddComponent<EntityModel>();
-        model.RootObject = root;
-        model.Body = Object("Body", root.transform);
-        model.AttackHandlers = new List<AttackHandler>();
-        model.MaterialsPerRenderer = new List<MaterialsForRendererDefintion>();
-        EntityController controller = entity.Controller = root.AddComponent<EntityController>();
-        controller.Model = model;
-        EntityView view = entity.View = root.AddComponent<EntityView>();
-        view.Model = model;
-        view.AudioSourcesMapping = new List<AudioSourceMapping>();
-        view.PrefabMapping = new List<PrefabMapping> { EffectMapping(PrefabId.SpawnEffect), EffectMapping(PrefabId.DeathEffect) };
+        EntityModel model = EntityParts(root, new List<PrefabMapping> { EffectMapping(PrefabId.SpawnEffect), EffectMapping(PrefabId.DeathEffect) });
 
         if (spell) {
             Spell(root, unit, weapons[unit.attacks]);

@@ -92,19 +92,8 @@ public static class ToolScenes {
         root.AddComponent<Rigidbody2D>();
         root.AddComponent<CircleCollider2D>().isTrigger = true;
         Set(root.AddComponent<Triggerable2DColliderRelay>(), "EntitiesInRange", new List<Entity>());
-        Entity entity = root.AddComponent<Entity>();
-        EntityModel model = entity.Model = root.AddComponent<EntityModel>();
-        model.RootObject = root;
-        model.Body = Object("Body", root.transform);
+        EntityModel model = Prefabs.EntityParts(root, new List<PrefabMapping>());
         model.IsGhost = false;
-        model.AttackHandlers = new List<AttackHandler>();
-        model.MaterialsPerRenderer = new List<MaterialsForRendererDefintion>();
-        EntityController controller = entity.Controller = root.AddComponent<EntityController>();
-        controller.Model = model;
-        EntityView view = entity.View = root.AddComponent<EntityView>();
-        view.Model = model;
-        view.AudioSourcesMapping = new List<AudioSourceMapping>();
-        view.PrefabMapping = new List<PrefabMapping>();
 
         root.AddComponent<EntityControlBehaviour_DeployTime>();
         root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = tree;

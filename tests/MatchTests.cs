@@ -21,15 +21,7 @@ public class MatchTests
     private GameHost StartMatch(bool computer = false, bool button = false)
     {
         stateFolder = TestGame.NewStateFolder();
-        GameHost host = TestGame.Start(stateFolder, Guid.NewGuid().ToString("N"));
-        host.Wait(3);
-        host.Key(KeyCode.Space);
-        host.Wait(0.5f);
-        host.Click("Next");
-        host.Click("Next");
-        host.Type("Name", "Tester");
-        host.Click("Confirm");
-        host.Wait(1);
+        GameHost host = TestGame.StartInMenu(stateFolder, Guid.NewGuid().ToString("N"));
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
         if (button)
         {

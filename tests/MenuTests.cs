@@ -12,20 +12,13 @@ public class MenuTests
     private string folder;
     private string device;
 
-    // A new player through the tutorial into the menu (TestGame.StartInMenu types the name before reaching its page).
+    // A new player through the tutorial into the menu.
     private GameHost NewPlayerInMenu()
     {
         folder = TestGame.NewStateFolder();
         device = Guid.NewGuid().ToString("N");
-        GameHost host = TestGame.Start(folder, device);
-        host.Wait(3);
-        host.Key(KeyCode.Space);
-        host.Wait(0.5f);
-        host.Click("Next");
-        host.Click("Next");
-        host.Type("Name", "Tester");
-        host.Click("Confirm");
-        host.Wait(2);
+        GameHost host = TestGame.StartInMenu(folder, device);
+        host.Wait(1);
         return host;
     }
 

@@ -25,15 +25,15 @@ public static class TestGame {
         return host;
     }
 
-    /// <summary>Starts a new device and takes it through the splash screen and the tutorial to the menu.</summary>
-    public static GameHost StartInMenu(string name = "Tester") {
-        GameHost host = Start(NewStateFolder(), Guid.NewGuid().ToString("N"));
+    /// <summary>Starts a device on the state folder and takes it through the splash screen and the tutorial to the menu.</summary>
+    public static GameHost StartInMenu(string stateFolder, string deviceId) {
+        GameHost host = Start(stateFolder, deviceId);
         host.Wait(3);
         host.Key(KeyCode.Space);
         host.Wait(0.5f);
         host.Click("Next");
         host.Click("Next");
-        host.Type("Name", name);
+        host.Type("Name", "Tester");
         host.Click("Confirm");
         host.Wait(1);
         return host;
