@@ -29,13 +29,14 @@ public static class Scenes {
         Set(appData, "onlineServices", app.AddComponent<BackendManager>());
         Set(appData, "defaultHandIDs", new List<string> { "ud_1_01", "ud_1_04", "ud_2_01", "ud_2_02", "ud_3_03", "ud_4_01", "ud_4_05", "ud_5_02" });
 
+        // Scene views have fixed ids outside the range that PhotonViewIdGenerator draws unit ids from (2..9999).
         GameObject manager = Object("GameManager");
-        manager.AddComponent<PhotonView>();
+        manager.AddComponent<PhotonView>().viewID = 1;
         manager.AddComponent<GameManager>();
         manager.AddComponent<NetLauncher>();
 
         GameObject randomizer = Object("SeededRandomizer");
-        randomizer.AddComponent<PhotonView>();
+        randomizer.AddComponent<PhotonView>().viewID = 10000;
         randomizer.AddComponent<SeededRandomizer>();
 
         GameObject splash = Object("SplashScreen");

@@ -17,9 +17,15 @@ public class PhotonPlayer {
 
     /// <summary>
     /// Merges the given properties into customProperties; a key with a null value is removed.
+    /// In a room online, the other clients get the change.
     /// </summary>
     public void SetCustomProperties(Hashtable propertiesToSet) {
-        foreach (var entry in propertiesToSet) {
+        MergeProperties(propertiesToSet);
+        PhotonNetwork.PropertiesSet(this, propertiesToSet);
+    }
+
+    internal void MergeProperties(Hashtable properties) {
+        foreach (var entry in properties) {
             if (entry.Value == null) {
                 customProperties.Remove(entry.Key);
             } else {

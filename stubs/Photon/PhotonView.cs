@@ -2,6 +2,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -12,15 +13,59 @@ public class PhotonView : MonoBehaviour {
 
     /// <summary>
     /// Calls the [PunRPC] method named methodName, with these arguments, on every component of this
-    /// GameObject that has one. In offline mode, All runs it here at once. Without offline mode
-    /// there is no room to send it to (the relay is a later part), so it is refused with an error.
+    /// GameObject that has one. All runs it here at once; in a room online, the other clients of
+    /// the room run it on their view with the same viewID when it reaches them. Neither in offline
+    /// mode nor in a room online, it is refused with an error.
     /// </summary>
     public void RPC(string methodName, PhotonTargets target, params object[] parameters) {
-        if (!PhotonNetwork.offlineMode) {
-            Debug.LogError("PhotonView.RPC(" + methodName + "): not connected to Photon and not in offline mode.");
+        parameters = parameters ?? new object[0];
+        if (!PhotonNetwork.offlineMode && !PhotonNetwork.SendRpc(viewID, methodName, parameters)) {
+            Debug.LogError("PhotonView.RPC(" + methodName + "): not in a room and not in offline mode.");
             return;
         }
-        ExecuteRpc(methodName, parameters ?? new object[0]);
+        ExecuteRpc(methodName, parameters);
+    }
+
+    /// <summary>
+    /// An RPC from another client: the arguments arrive as JSON and take the types of the
+    /// [PunRPC] method's parameters.
+    /// </summary>
+    internal void ReceiveRpc(string methodName, JArray args) {
+        foreach (MonoBehaviour component in GetComponents<MonoBehaviour>()) {
+            for (Type t = component.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+                foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                    object[] parameters;
+                    if (method.Name == methodName && method.IsDefined(typeof(PunRPC), true) && TryConvert(method, args, out parameters)) {
+                        ExecuteRpc(methodName, parameters);
+                        return;
+                    }
+                }
+            }
+        }
+        Debug.LogError("PhotonView " + viewID + ": no [PunRPC] method " + methodName + " taking these " + args.Count + " arguments on " + gameObject.name + ".");
+    }
+
+    private static bool TryConvert(MethodInfo method, JArray args, out object[] parameters) {
+        ParameterInfo[] declared = method.GetParameters();
+        parameters = new object[args.Count];
+        if (declared.Length != args.Count) {
+            return false;
+        }
+        try {
+            for (int i = 0; i < declared.Length; i++) {
+                Type type = declared[i].ParameterType;
+                if (args[i].Type == JTokenType.Null) {
+                    parameters[i] = null;
+                } else if (type.IsEnum) {
+                    parameters[i] = Enum.ToObject(type, args[i].Value<long>());
+                } else {
+                    parameters[i] = args[i].ToObject(type);
+                }
+            }
+            return true;
+        } catch (Exception e) when (e is FormatException || e is InvalidCastException || e is Newtonsoft.Json.JsonException || e is OverflowException) {
+            return false;
+        }
     }
 
     private void ExecuteRpc(string methodName, object[] parameters) {

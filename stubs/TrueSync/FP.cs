@@ -17,7 +17,14 @@ namespace TrueSync {
             raw = rawValue;
         }
 
-        private static FP FromRaw(long rawValue) {
+        /// <summary>
+        /// The raw Q32.32 bits, for sending a value unchanged to another client.
+        /// </summary>
+        internal long RawValue {
+            get { return raw; }
+        }
+
+        internal static FP FromRaw(long rawValue) {
             return new FP(rawValue);
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for TrueSync's TrueSync.TrueSyncManager (lockstep library not available here).
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 namespace TrueSync {
@@ -11,11 +12,17 @@ namespace TrueSync {
     /// behaviours into that player's input; then, once the inputs of all players for the tick are
     /// there, OnSyncedUpdate of every behaviour with its owner's input.
     /// Players are the Photon room's players (ordered by id), or only the local Photon player when
-    /// not in a room. With one player the tick runs at once; with more, remote inputs have to be
-    /// delivered for the tick, which nothing does yet (the relay is a later part).
+    /// not in a room. With one player the tick runs at once. With more, the ticks are numbered
+    /// from 1: the local input of a tick goes to the others through Photon (once), and the tick
+    /// runs when every other player's input for it has come, so all clients run the same ticks
+    /// with the same inputs. Each missing input is waited for up to InputWaitMs of wall-clock
+    /// time (the other client runs its frames meanwhile); when one does not come in that time,
+    /// the frame goes on without the tick, and later frames do not wait until inputs come again.
     /// </summary>
     public class TrueSyncManager : MonoBehaviour {
         private static TrueSyncManager current;
+
+        private const int InputWaitMs = 2000;
 
         /// <summary>
         /// Each prefab is instantiated once per player when the session starts.
@@ -34,12 +41,24 @@ namespace TrueSync {
         private bool started;
         private double pendingTime;
         private InputData pendingLocalInput;
+        private readonly Dictionary<byte, int> actorIds = new Dictionary<byte, int>();
+        private readonly Dictionary<byte, InputData> remoteInputs = new Dictionary<byte, InputData>();
+        private int tick = 1;
+        private int sentTick;
+        private bool othersStalled;
 
         /// <summary>
         /// The tick length of the running manager, zero when there is none.
         /// </summary>
         public static FP DeltaTime {
             get { return current != null ? current.lockedTimeStep : 0; }
+        }
+
+        /// <summary>
+        /// A session with other players runs: its exchange of inputs paces the frames.
+        /// </summary>
+        internal static bool PacesFrames {
+            get { return current != null && current.players.Count > 1; }
         }
 
         private void Awake() {
@@ -109,6 +128,7 @@ namespace TrueSync {
             for (int i = 0; i < roomPlayers.Length; i++) {
                 TSPlayerInfo info = new TSPlayerInfo((byte)(i + 1), roomPlayers[i].name);
                 players.Add(info);
+                actorIds[info.Id] = roomPlayers[i].ID;
                 if (roomPlayers[i] == PhotonNetwork.player) {
                     localPlayer = info;
                 }
@@ -167,14 +187,40 @@ namespace TrueSync {
         }
 
         /// <summary>
-        /// The inputs of all players for the current tick, by player id. The local player's input
-        /// is at hand; other players' inputs would come from the network (the relay is a later
-        /// part), so with other players present the tick cannot run yet.
+        /// The inputs of all players for the current tick, by player id: the local one, and the
+        /// others' from Photon. False while one is missing.
         /// </summary>
         private bool TryGetTickInputs(InputData localInput, out Dictionary<byte, InputData> inputs) {
             inputs = new Dictionary<byte, InputData>();
             inputs[localPlayer.Id] = localInput;
-            return inputs.Count == players.Count;
+            if (players.Count == 1) {
+                return true;
+            }
+            if (sentTick != tick) {
+                PhotonNetwork.SendLockstepInput(tick, localInput.ToJson());
+                sentTick = tick;
+            }
+            foreach (TSPlayerInfo player in players) {
+                if (player == localPlayer || remoteInputs.ContainsKey(player.Id)) {
+                    continue;
+                }
+                JToken data;
+                if (!PhotonNetwork.TakeLockstepInput(actorIds[player.Id], tick, othersStalled ? 0 : InputWaitMs, out data)) {
+                    if (!othersStalled) {
+                        Debug.Log("TrueSyncManager: tick " + tick + " waits for the input of " + player.Name + ".");
+                    }
+                    othersStalled = true;
+                    return false;
+                }
+                othersStalled = false;
+                remoteInputs[player.Id] = InputData.FromJson(data);
+            }
+            foreach (var remote in remoteInputs) {
+                inputs[remote.Key] = remote.Value;
+            }
+            remoteInputs.Clear();
+            tick++;
+            return true;
         }
 
         private static bool IsRunning(TrueSyncBehaviour behaviour) {
