@@ -170,22 +170,18 @@ public class GlobalAppData : MonoBehaviour
 
 	public void PopulateCurrentDeckWithDefaultCards(System.Action<bool> callback)
 	{
-		playerProfile.hands[activeDeckIndex].unitIDs = defaultHandIDs;
+		playerProfile.hands[activeDeckIndex].unitIDs = new List<string>(defaultHandIDs);
 
 		SaveProfileToServer(callback);
 	}
 
 	/// <summary>
-	/// One stored callback for all saves. A save with no callback keeps the previous one, so that
-	/// earlier caller's callback fires again when this save finishes.
+	/// One stored callback: each save's own, so a save with none calls none when it finishes.
 	/// </summary>
 	System.Action<bool> saveProfileCallback;
 	public void SaveProfileToServer( System.Action<bool> callback = null)
 	{
-		if (callback != null)
-		{
-			saveProfileCallback = callback;
-		}
+		saveProfileCallback = callback;
 
 		// The overlay is hidden in SaveProfileCallback whether the save succeeds or fails.
 		if( UIManager.instance != null)
@@ -368,7 +364,7 @@ public class GlobalAppData : MonoBehaviour
 			var tasks = new List<IEnumerator>();
 			AddTask<attackData>(tasks, weapons);
 			AddTask<unitData>(tasks, units);
-			AddTask<attackData>(tasks, weapons);
+			AddTask<boxStore>(tasks, boxStoreData);
 			AddTask<damageData>(tasks, projectiles);
 			AddTask<StatModData>(tasks, statMods);
 			AddTask<CommanderData>(tasks, commanderData);
