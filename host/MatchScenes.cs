@@ -38,11 +38,12 @@ public static class MatchScenes {
 
         TrueSync.TrueSyncManager lockstep = Add<TrueSync.TrueSyncManager>("TrueSyncManager");
         lockstep.playerPrefabs = new[] { Prefabs.PlayerInput };
+        // Scene views have fixed ids outside the range PhotonViewIdGenerator draws unit ids from (2..9999).
         GameObject photon = Object("MatchPhotonHandler");
-        photon.AddComponent<PhotonView>();
+        photon.AddComponent<PhotonView>().viewID = 10001;
         photon.AddComponent<MatchPhotonHandler>();
         GameObject randomizer = Object("SeededRandomizer");
-        randomizer.AddComponent<PhotonView>();
+        randomizer.AddComponent<PhotonView>().viewID = 10002;
         randomizer.AddComponent<SeededRandomizer>();
 
         Cameras(level, h);

@@ -95,6 +95,7 @@ public sealed class PhotonRelay {
         try {
             while (true) {
                 TcpClient client = listener.AcceptTcpClient();
+                client.NoDelay = true;
                 Peer peer = new Peer { Client = client, Writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) };
                 lock (this) {
                     peers.Add(peer);
