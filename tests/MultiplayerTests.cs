@@ -33,7 +33,7 @@ public class MultiplayerTests : IDisposable
     }
 
     [Fact]
-    public void RandomJoinCreatesARoomWhenNoneIsOpenAndAFullRoomIsNotJoined()
+    public void AFullRoomIsNotJoinedAndALeavingPlayerEndsTheMatch()
     {
         GameHost host = TestGame.Start(TestGame.NewStateFolder(), "mp-rules");
         host.Wait(3);
@@ -66,8 +66,12 @@ public class MultiplayerTests : IDisposable
         guest.Send(new JObject { ["op"] = "rpc", ["view"] = 1, ["method"] = "RPCPlayerLoadedLevel", ["args"] = new JArray() });
         Assert.True(Until(host, () => loadedCount == 2));
 
+        // The guest leaves: the match ends here and the master goes back to the menu.
+        GameState state = Level.Instance.CurrentGameState;
+        Level.Instance.OnGameStateChanged += changed => state = changed;
         guest.Dispose();
         Assert.True(Until(host, () => !PhotonNetwork.connected));
+        Assert.Equal(GameState.Over, state);
         host.Wait(0.1f);
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
     }
