@@ -116,14 +116,15 @@ public class MultiplayerTests : IDisposable
         Assert.Contains("Result: Defeat", guest.Output);
         Assert.Contains("OpponentName: Alpha", guest.Output);
         Assert.True(GlobalAppData.instance.playerProfile.trophies > 0);
-        Assert.Contains("Bravo", (string)LeaderboardEntry(guestState)["userName"]);
+        Assert.Equal("Bravo", (string)LeaderboardEntry(guestState)["userName"]);
 
         // Alpha goes back to the menu: Bravo's client is left alone, its match ends and it goes back too.
         host.Click("Menu");
         host.Wait(0.1f);
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
+        int seen = guest.Output.Length;
         guest.Send("wait 1", "show");
-        Assert.True(guest.Shows("[IntroScene]"));
+        Assert.True(guest.Shows("[IntroScene]", seen));
     }
 
     private static List<string> DebugCards()
@@ -218,15 +219,15 @@ public class MultiplayerTests : IDisposable
             process.StandardInput.Flush();
         }
 
-        /// <summary>Waits (up to 30 s) until the player's view printed this.</summary>
-        public bool Shows(string text)
+        /// <summary>Waits (up to 30 s) until the player's view printed this, after the first `from` characters.</summary>
+        public bool Shows(string text, int from = 0)
         {
             Stopwatch waited = Stopwatch.StartNew();
-            while (!Output.Contains(text) && waited.Elapsed.TotalSeconds < 30)
+            while (Output.IndexOf(text, from, StringComparison.Ordinal) < 0 && waited.Elapsed.TotalSeconds < 30)
             {
                 Thread.Sleep(20);
             }
-            return Output.Contains(text);
+            return Output.IndexOf(text, from, StringComparison.Ordinal) >= 0;
         }
 
         public void Dispose()
