@@ -147,13 +147,13 @@ public class GameHost {
     }
 
     /// <summary>
-    /// A drag that starts on the named object on screen (a card in the hand): pressed there, the object's
+    /// A drag that starts on the named object on screen (a card in the hand; named as a button is): pressed there, the object's
     /// drag handlers get the begin, each move and the end, as Unity's event system hands them; the pointer
     /// moves to the point of the battlefield and is released.
     /// </summary>
     public bool Drag(string name, Vector3 to) {
-        GameObject ui = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .Where(c => c is IBeginDragHandler && c.gameObject.name == name && c.gameObject.activeInHierarchy).Select(c => c.gameObject).FirstOrDefault();
+        GameObject ui = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(c => c is IBeginDragHandler && c.gameObject.activeInHierarchy && OnScreen(c)
+            && (c.gameObject.name == name || (c.GetComponent<Button>() != null && Picture(c.GetComponent<Button>()) == name))).Select(c => c.gameObject).LastOrDefault();
         if (ui == null) {
             output.WriteLine("nothing to drag named " + name + " on screen");
             return false;
@@ -196,11 +196,6 @@ public class GameHost {
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) {
             if (text.gameObject.activeInHierarchy && OnScreen(text) && !string.IsNullOrEmpty(text.text)) {
                 view.WriteLine(text.gameObject.name + ": " + text.text);
-            }
-        }
-        foreach (Image image in UnityEngine.Object.FindObjectsOfType<Image>()) {
-            if (image.gameObject.activeInHierarchy && image.sprite != null && !string.IsNullOrEmpty(image.sprite.name)) {
-                view.WriteLine(image.gameObject.name + " (" + image.sprite.name + ")");
             }
         }
         foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>()) {

@@ -52,7 +52,7 @@ public static class Prefabs {
     /// deploy timer when it takes time to deploy. Weapons get an attack handler each (with its range, min range, projectiles and muzzle), the
     /// Attacking behaviour, a weapon view and the range indicator. Movers walk: ground units follow the lane path,
     /// air units fly to the waypoint; they aggro (when armed), run the unit tree (artillery tree with a min range)
-    /// and move with a stop distance; armed buildings run the building tree. A lifetime drains health; a spawn unit
+    /// and move with a stop distance; buildings run the building tree. A lifetime drains health; a spawn unit
     /// id spawns; stat mods with a range are auras (attack speed on the attack handlers, else on the model), the
     /// others are added on deploy (or on the side switch for base buildings); a building with none of these makes
     /// energy.
@@ -127,7 +127,7 @@ public static class Prefabs {
             root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = artillery ? "Artillery" : "DummyUnit";
             root.AddComponent<EntityViewBehaviour_Moving>().MinDistanceColliderRelay =
                 Range("StopDistance", root.transform, unit.stopAtRange).GetComponent<Triggerable2DColliderRelay>();
-        } else if (attacks.Length > 0) {
+        } else {
             root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = "DummyBuilding";
         }
 
@@ -303,15 +303,20 @@ public static class Prefabs {
         return point;
     }
 
-    /// <summary>Bar over an entity: a slider with the team-coloured fill and background, HP and level texts, hero stage icons.</summary>
+    /// <summary>
+    /// Bar over an entity, placed from the bottom left of its root: a slider with the team-coloured fill and
+    /// background, HP and level texts, hero stage icons.
+    /// </summary>
     private static GameObject BuildHealthBar() {
         GameObject bar = UiAsset("HealthBar");
+        RectTransform place = (RectTransform)bar.transform;
+        place.anchorMin = place.anchorMax = Vector2.zero;
         HealthBar healthBar = bar.AddComponent<HealthBar>();
         Set(healthBar, "fillbar", bar.AddComponent<Slider>());
         Set(healthBar, "healthbar", Add<Image>("Fill", bar.transform));
         Set(healthBar, "healthbarBG", Add<Image>("Background", bar.transform));
         Set(healthBar, "TxtHPs", Label("HP", bar.transform));
-        Set(healthBar, "TxtLevel", Label("Level", bar.transform));
+        Set(healthBar, "TxtLevel", Label("UnitLevel", bar.transform));
         List<Image> heroIcons = new List<Image>();
         for (int i = 0; i < 3; i++) {
             heroIcons.Add(Add<Image>("HeroStage" + (i + 1), bar.transform));
@@ -358,7 +363,7 @@ public static class Prefabs {
     }
 
     /// <summary>A data table of the game's data folder, read into the game's row type as the game's loader does.</summary>
-    public static List<T> Table<T>(string name) where T : new() {
+    private static List<T> Table<T>(string name) where T : new() {
         string path = Path.Combine(Application.dataPath, "DataTable", name + ".json");
         if (!File.Exists(path)) {
             return new List<T>();

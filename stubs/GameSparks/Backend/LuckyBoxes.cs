@@ -155,6 +155,14 @@ namespace GameSparks.Backend {
         }
 
         /// <summary>
+        /// Towers destroyed in a match fill the battle box gauge, up to full (CC_UpdateMatchResult).
+        /// </summary>
+        public static void FillBattleGauge(JObject player, int towers) {
+            JObject boxes = Boxes(player);
+            boxes["battleBoxGauge"] = Math.Min(BattleGauge, (int)boxes["battleBoxGauge"] + Math.Max(0, towers));
+        }
+
+        /// <summary>
         /// The player's box state; a new player starts with every box there and an empty gauge.
         /// </summary>
         private static JObject Boxes(JObject player) {
