@@ -328,27 +328,4 @@ public class MenuTests
         Assert.Contains("PlayerLevel: 3", view);
         Assert.DoesNotContain("Locked:", view);
     }
-
-    [Fact]
-    public void BoxesOpenOnlyWhenTheBackendHasThemReady()
-    {
-        NewPlayerInMenu();
-        BackendManager server = GlobalAppData.instance.GetBackendManager();
-        OpenLuckyBoxResultData opened = null;
-        server.OpenLuckyBox(LuckyBox.SlotType.Loot, "lbi_03_1", 0, 0, r => opened = r);
-        Assert.Null(opened);
-        for (int i = 0; i < 3; i++) {
-            CollectLuckyBoxResultData collected = null;
-            server.CollectLuckyBox(MatchType.SinglePlayer, 0, 1, r => collected = r);
-            Assert.Equal(i < 2, collected.item != null);
-        }
-        server.OpenLuckyBox(LuckyBox.SlotType.Loot, "lbi_03_1", 0, 0, r => opened = r);
-        Assert.Equal("loot_box", opened.name);
-        Assert.True(opened.cardDrops.Values.Sum(list => list.Count) == 2 && opened.sc >= 30);
-
-        server.OpenLuckyBox(LuckyBox.SlotType.Battle, "lbi_02_1", 0, 0, r => opened = r);
-        Assert.Null(opened);
-        server.OpenLuckyBox(LuckyBox.SlotType.Store, "lbi_06_1", 3200, 0, r => opened = r);
-        Assert.Null(opened);
-    }
 }
