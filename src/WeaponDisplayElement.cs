@@ -19,7 +19,7 @@ public class WeaponDisplayElement : MonoBehaviour {
     private StatDisplayElement areaDamageRadiusStat;
 
     /// <summary>
-    /// fireRateStat receives the projectile speed. Each stat hides itself when its value is zero or
+    /// fireRateStat receives the weapon's attack speed. Each stat hides itself when its value is zero or
     /// less, so a radius of 0 hides the area row.
     /// </summary>
     public void Initialise(damageData projectile, attackData weapon)
@@ -27,7 +27,7 @@ public class WeaponDisplayElement : MonoBehaviour {
         weaponNameTF.text = weapon.name;
         targetDisplayIcon.UpdateWeaponTargetIcon(weapon.bAttackGround, weapon.bAttackAir);
         rangeStat.Initialise(weapon.range);
-        fireRateStat.Initialise(projectile.speed);
+        fireRateStat.Initialise(weapon.attackSpeed);
         damageStat.Initialise(projectile.TotalDamageForLocalPlayer);
         towerDamageStat.Initialise(projectile.TotalTowerDamageForLocalPlayer);
         areaDamageRadiusStat.Initialise(projectile.areaDamageRadius);

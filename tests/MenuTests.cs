@@ -170,6 +170,7 @@ public class MenuTests
         Assert.Contains("UnitName: Riflemen", view);
         Assert.Contains("Health: 160", view);
         Assert.Contains("WeaponName: Assault Rifle", view);
+        Assert.Contains("FireRate: 1\n", view);
         host.Click("CloseInfo");
 
         // An empty deck slot: pick a commander, the default cards follow.
