@@ -26,7 +26,8 @@ namespace GameSparks.Backend {
         }
 
         /// <summary>
-        /// { "players": { playerId: player }, "leaderboards": { shortCode: [entry, ...] } }
+        /// { "players": { playerId: player }, "leaderboards": { shortCode: [entry, ...] },
+        /// "dataTables": { table: [row, ...] } (once uploaded) }
         /// </summary>
         public static JObject State {
             get {

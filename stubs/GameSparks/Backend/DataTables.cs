@@ -5,12 +5,16 @@ using System.IO;
 
 namespace GameSparks.Backend {
     /// <summary>
-    /// The tables are &lt;Application.dataPath&gt;/DataTable/&lt;table&gt;.json, each a JSON array of row
-    /// objects; a missing table counts as empty. Fields are matched ignoring case, as the game's own
-    /// table loader does.
+    /// A table is the one uploaded by the data tool (the state's "dataTables"), else
+    /// &lt;Application.dataPath&gt;/DataTable/&lt;table&gt;.json; each a JSON array of row objects; a missing
+    /// table counts as empty. Fields are matched ignoring case, as the game's own table loader does.
     /// </summary>
     internal static class DataTables {
         public static JArray Table(string name) {
+            JArray uploaded = BackendStore.State["dataTables"]?[name] as JArray;
+            if (uploaded != null) {
+                return uploaded;
+            }
             string path = Path.Combine(UnityEngine.Application.dataPath, "DataTable", name + ".json");
             return File.Exists(path) ? (JArray)JsonText.Parse(File.ReadAllText(path)) : new JArray();
         }

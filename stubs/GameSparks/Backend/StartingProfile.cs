@@ -2,54 +2,40 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
-using System.IO;
 
 namespace GameSparks.Backend {
     /// <summary>
-    /// Builds the starting profile from the game's data tables, read from
-    /// &lt;Application.dataPath&gt;/DataTable/&lt;table&gt;.json (the setting WARZONE_DATA, default data/ under the current
-    /// directory); each table is a JSON array of row objects, field names as in the game's classes.
-    /// A missing table or row counts as empty.
+    /// Builds the starting profile from the game's data tables (DataTables). A missing table or row
+    /// counts as empty.
     /// </summary>
     internal static class StartingProfile {
         // The layout of the profiles this backend writes.
         private const int ProfileVersion = 1;
 
         public static JObject Build() {
-            Dictionary<string, JToken> globals = new Dictionary<string, JToken>();
-            foreach (JObject row in Table("GlobalVariables")) {
-                string id = Text(row, "uniqueID");
-                if (id != null) {
-                    globals[id] = Field(row, "Value");
-                }
-            }
-
-            int trophies = Number(globals, "StartTrophies", 0);
-            List<string> startHand = IdList(globals, "StartHand");
+            JObject handRow = DataTables.Row("GlobalVariables", "StartHand");
+            List<string> startHand = IdList(handRow == null ? null : DataTables.Text(handRow, "Value"));
 
             // Hand 0 gets the first active commander and the start hand; the other deck slots are
             // empty (no commander, no cards).
             string commander = string.Empty;
             var collection = new JObject();
-            foreach (JObject row in Table("CommanderData")) {
-                if (!Flag(row, "bActive")) {
+            foreach (JObject row in DataTables.Table("CommanderData")) {
+                if (!DataTables.Flag(row, "bActive")) {
                     continue;
                 }
                 if (commander.Length == 0) {
-                    commander = Text(row, "uniqueID") ?? string.Empty;
+                    commander = DataTables.Text(row, "uniqueID") ?? string.Empty;
                 }
                 // Any commander can be chosen, so every active commander's hero unit is owned.
-                AddCard(collection, Text(row, "heroUnitInstanceID"));
+                AddCard(collection, DataTables.Text(row, "heroUnitInstanceID"));
             }
             foreach (string id in startHand) {
                 AddCard(collection, id);
             }
-            foreach (string id in IdList(globals, "StartCards")) {
-                AddCard(collection, id);
-            }
 
             var hands = new JArray();
-            int deckSlots = Math.Max(1, Number(globals, "StartDeckSlots", 1));
+            int deckSlots = Math.Max(1, DataTables.Global("StartDeckSlots"));
             for (int i = 0; i < deckSlots; i++) {
                 hands.Add(new JObject {
                     ["generalID"] = i == 0 ? commander : string.Empty,
@@ -61,10 +47,10 @@ namespace GameSparks.Backend {
                 ["version"] = ProfileVersion,
                 ["username"] = string.Empty,
                 ["xp"] = StartXp(),
-                ["trophies"] = trophies,
-                ["softCurrency"] = Number(globals, "StartSoftCurrency", 0),
-                ["hardCurrency"] = Number(globals, "StartHardCurrency", 0),
-                ["arenaLevel"] = StartArena(trophies),
+                ["trophies"] = 0,
+                ["softCurrency"] = DataTables.Global("StartSoftCurrency"),
+                ["hardCurrency"] = DataTables.Global("StartHardCurrency"),
+                ["arenaLevel"] = StartArena(0),
                 ["currentHand"] = 0,
                 ["hands"] = hands,
                 ["cardCollection"] = collection
@@ -76,12 +62,12 @@ namespace GameSparks.Backend {
         /// </summary>
         private static int StartXp() {
             JObject lowest = null;
-            foreach (JObject row in Table("playerLevelConfig")) {
-                if (lowest == null || Number(row, "playerLevel") < Number(lowest, "playerLevel")) {
+            foreach (JObject row in DataTables.Table("playerLevelConfig")) {
+                if (lowest == null || DataTables.Int(row, "playerLevel") < DataTables.Int(lowest, "playerLevel")) {
                     lowest = row;
                 }
             }
-            return lowest == null ? 0 : Number(lowest, "xpBase");
+            return lowest == null ? 0 : DataTables.Int(lowest, "xpBase");
         }
 
         /// <summary>
@@ -89,13 +75,13 @@ namespace GameSparks.Backend {
         /// arena listed.
         /// </summary>
         private static int StartArena(int trophies) {
-            JArray arenas = Table("arenaData");
+            JArray arenas = DataTables.Table("arenaData");
             foreach (JObject row in arenas) {
-                if (Number(row, "GoDown") <= trophies && trophies < Number(row, "GoUp")) {
-                    return Number(row, "Arena");
+                if (DataTables.Int(row, "GoDown") <= trophies && trophies < DataTables.Int(row, "GoUp")) {
+                    return DataTables.Int(row, "Arena");
                 }
             }
-            return arenas.Count > 0 ? Number((JObject)arenas[0], "Arena") : 0;
+            return arenas.Count > 0 ? DataTables.Int((JObject)arenas[0], "Arena") : 0;
         }
 
         /// <summary>
@@ -108,49 +94,14 @@ namespace GameSparks.Backend {
             collection[id] = new JObject { ["uniqueID"] = id, ["level"] = 1, ["owned"] = 1 };
         }
 
-        private static JArray Table(string name) {
-            string path = Path.Combine(UnityEngine.Application.dataPath, "DataTable", name + ".json");
-            return File.Exists(path) ? (JArray)JsonText.Parse(File.ReadAllText(path)) : new JArray();
-        }
-
-        // Fields are matched ignoring case, as the game's own table loader does.
-        private static JToken Field(JObject row, string name) {
-            return row.GetValue(name, StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static string Text(JObject row, string name) {
-            JToken token = Field(row, name);
-            return token == null || token.Type == JTokenType.Null ? null : token.ToString();
-        }
-
-        private static int Number(JObject row, string name) {
-            return ToInt(Field(row, name), 0);
-        }
-
-        private static int Number(Dictionary<string, JToken> globals, string key, int absent) {
-            JToken token;
-            return globals.TryGetValue(key, out token) ? ToInt(token, absent) : absent;
-        }
-
-        private static int ToInt(JToken token, int absent) {
-            JValue value = token as JValue;
-            return value == null || value.Value == null ? absent : Convert.ToInt32(value.Value);
-        }
-
-        private static bool Flag(JObject row, string name) {
-            JValue value = Field(row, name) as JValue;
-            return value != null && value.Value != null && Convert.ToBoolean(value.Value);
-        }
-
         /// <summary>
         /// Unit ids separated by ':' as the game's tables write lists; an empty entry is a blank
         /// slot.
         /// </summary>
-        private static List<string> IdList(Dictionary<string, JToken> globals, string key) {
+        private static List<string> IdList(string text) {
             var ids = new List<string>();
-            JToken token;
-            if (globals.TryGetValue(key, out token) && token.Type == JTokenType.String) {
-                foreach (string id in ((string)token).Split(':')) {
+            if (text != null) {
+                foreach (string id in text.Split(':')) {
                     ids.Add(id.Trim());
                 }
             }
