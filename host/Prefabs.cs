@@ -1,7 +1,8 @@
 // The prefabs that Resources.Load asks for and the scripts instantiate, built in code: a unit for each row of the
 // data's unitData ("Units/<prefabId>"), made by one rule from the unit's row and its weapons, damage and stat mods;
 // the projectiles and effects they fire; the match's health bar, deploy timer, energy popup, detour waypoint and
-// lockstep player input.
+// lockstep player input; and the box names the loot reveal shows ("LocalisationEntries/<boxID>_name", English from
+// boxStore's name).
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +42,11 @@ public static class Prefabs {
         statMods = Table<StatModData>("StatModData").ToDictionary(x => x.uniqueID);
         foreach (unitData unit in Table<unitData>("unitData")) {
             Resources.Register("Units/" + unit.prefabId, Unit(unit));
+        }
+        foreach (boxStore box in Table<boxStore>("boxStore")) {
+            LocalisationEntry name = new LocalisationEntry();
+            name.Init(new LocalisationEntryDataHolder { EN = box.name });
+            Resources.Register("LocalisationEntries/" + box.boxID + "_name", name);
         }
     }
 

@@ -350,6 +350,8 @@ public class MatchTests
         Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
 
         // The menu reveals the won match's reward box, then the next match is lost.
+        host.Wait(2.5f);
+        Assert.Contains("BoxName: Supply Crate", host.Show());
         host.Wait(40);
         Assert.Empty(GlobalAppData.instance.DEBUG_ListMatchReward);
         Assert.True(host.Click("SinglePlayer"));
