@@ -6,9 +6,9 @@ using System.Text;
 namespace Zaltavik {
     /// <summary>
     /// Calls the game's own backend over HTTP. MakeApiCall posts the request as JSON to
-    /// AlmeliaAPISettings.BaseUrl + url and hands back the answer, read as TResult, or an error
-    /// message. The session ticket of a successful login is kept and sent with every call that
-    /// needs a login session; such a call made before a login fails.
+    /// AlmeliaAPISettings.BaseUrl + url and hands back the answer, read as TResult, or the error the
+    /// backend answered. The session ticket of a successful login is sent with every call that needs
+    /// a login session.
     /// </summary>
     public static class AlmeliaAPI {
         public enum AuthType {
@@ -28,47 +28,29 @@ namespace Zaltavik {
         public static void MakeApiCall<TRequest, TResult>(string url, TRequest request, AuthType authType,
             Action<TResult> resultCallback, Action<string> errorCallback)
             where TRequest : AlmeliaRequest where TResult : new() {
-            if (authType == AuthType.LoginSession && string.IsNullOrEmpty(sessionTicket)) {
-                Fail(url, "Must be logged in to call this method", errorCallback);
-                return;
-            }
-
-            string body;
-            try {
-                using (HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, AlmeliaAPISettings.BaseUrl + url)) {
-                    message.Content = new StringContent(JsonWrapper.SerializeObject(request), Encoding.UTF8, "application/json");
-                    if (authType == AuthType.LoginSession) {
-                        message.Headers.Add(SessionHeader, sessionTicket);
-                    }
-                    using (HttpResponseMessage response = client.Send(message))
-                    using (StreamReader reader = new StreamReader(response.Content.ReadAsStream())) {
-                        body = reader.ReadToEnd();
-                        if (!response.IsSuccessStatusCode) {
-                            string error = string.IsNullOrEmpty(body) ? ((int)response.StatusCode + " " + response.ReasonPhrase) : body;
-                            Fail(url, error, errorCallback);
-                            return;
+            using (HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, AlmeliaAPISettings.BaseUrl + url)) {
+                message.Content = new StringContent(JsonWrapper.SerializeObject(request), Encoding.UTF8, "application/json");
+                if (authType == AuthType.LoginSession) {
+                    message.Headers.Add(SessionHeader, sessionTicket);
+                }
+                using (HttpResponseMessage response = client.Send(message))
+                using (StreamReader reader = new StreamReader(response.Content.ReadAsStream())) {
+                    string body = reader.ReadToEnd();
+                    if (!response.IsSuccessStatusCode) {
+                        if (errorCallback != null) {
+                            errorCallback(body);
                         }
+                        return;
+                    }
+                    TResult result = JsonWrapper.DeserializeObject<TResult>(body);
+                    LoginResult login = result as LoginResult;
+                    if (login != null) {
+                        sessionTicket = login.sessionTicket;
+                    }
+                    if (resultCallback != null) {
+                        resultCallback(result);
                     }
                 }
-            } catch (Exception e) when (e is HttpRequestException || e is InvalidOperationException || e is UriFormatException || e is IOException) {
-                Fail(url, e.Message, errorCallback);
-                return;
-            }
-
-            TResult result = JsonWrapper.DeserializeObject<TResult>(body);
-            LoginResult login = result as LoginResult;
-            if (login != null) {
-                sessionTicket = login.sessionTicket;
-            }
-            if (resultCallback != null) {
-                resultCallback(result);
-            }
-        }
-
-        private static void Fail(string url, string error, Action<string> errorCallback) {
-            LogUtil.Error("AlmeliaAPI " + url + " failed: " + error);
-            if (errorCallback != null) {
-                errorCallback(error);
             }
         }
     }
