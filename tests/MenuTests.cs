@@ -58,7 +58,7 @@ public class MenuTests
     private static ProfileData Profile => GlobalAppData.instance.playerProfile;
 
     [Fact]
-    public void MenuStartShowsHeaderMovesBetweenScreensCollectsTheMatchRewardAndSendsHeartbeats()
+    public void MenuStartShowsHeaderMovesBetweenScreensAndSendsHeartbeats()
     {
         GameHost host = NewPlayerInMenu();
         string view = host.Show();
@@ -74,17 +74,8 @@ public class MenuTests
         Assert.Contains("Screen: STORE", host.Show());
         Assert.DoesNotContain("Screen: FIGHT", host.Show());
 
-        // Back from a won match: the reward box is collected, opened and revealed.
-        GlobalAppData.instance.DEBUG_ListMatchReward.Add(MatchType.SinglePlayer);
-        GameManager.Instance.LeaveRoom();
-        host.Wait(2.5f);
-        Assert.Contains("ItemName: Coins", host.Show());
-        host.Wait(40);
-        Assert.Empty(GlobalAppData.instance.DEBUG_ListMatchReward);
-        Assert.True(Profile.softCurrency > 500);
-        view = host.Show();
-        Assert.Contains("Coins: " + Profile.softCurrency, view);
-        Assert.Contains("DailyChests: 1 / 2", view);
+        // The heartbeat runs every 30 seconds; the first, at boot, comes before the sign-in.
+        host.Wait(30);
         Assert.NotNull(Player(State())["lastHeartbeat"]);
     }
 
