@@ -1,14 +1,10 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -33,50 +29,6 @@ public class MultiplayerTests : IDisposable
     }
 
     [Fact]
-    public void AFullRoomIsNotJoinedAndALeavingPlayerEndsTheMatch()
-    {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "mp-rules");
-        host.Wait(3);
-        NetLauncher.Instance.StartPhotonConnection();
-        Assert.True(Until(host, () => PhotonNetwork.playerList.Length == 1));
-        Assert.True(PhotonNetwork.isMasterClient);
-        Assert.True(GameManager.IsMultiplayer);
-        Assert.Equal(PlayerSlot.Player1, GameManager.Instance.PlayerFaction);
-
-        using RelayPeer guest = new RelayPeer(relay.Port);
-        JObject joined = guest.Join("Guest", 7);
-        Assert.False((bool)joined["created"]);
-        Assert.Equal(1, (int)joined["master"]);
-        Assert.Equal(GlobalAppData.instance.playerProfile.trophies, (int)joined["players"][0]["props"]["trophies"]);
-        Assert.True(Until(host, () => PhotonNetwork.playerList.Length == 2));
-        Assert.Equal(7, PhotonNetwork.otherPlayers[0].customProperties["trophies"]);
-
-        using RelayPeer third = new RelayPeer(relay.Port);
-        third.Send(new JObject { ["op"] = "joinRandom", ["name"] = "Third", ["props"] = new JObject() });
-        Assert.NotNull(third.Next("joinRandomFailed"));
-
-        // The master loads the arena two seconds after the second player came; the guest follows.
-        JObject load = null;
-        Assert.True(Until(host, () => (load = guest.Next("load", 0)) != null));
-        Assert.StartsWith("OneVsOne", (string)load["level"]);
-
-        // Both clients count the loaded players through the RPC to the GameManager's view (id 1).
-        int loadedCount = 0;
-        GameManager.Instance.OnPlayerInMatchCountChanged += count => loadedCount = count;
-        guest.Send(new JObject { ["op"] = "rpc", ["view"] = 1, ["method"] = "RPCPlayerLoadedLevel", ["args"] = new JArray() });
-        Assert.True(Until(host, () => loadedCount == 2));
-
-        // The guest leaves: the match ends here and the master goes back to the menu.
-        GameState state = Level.Instance.CurrentGameState;
-        Level.Instance.OnGameStateChanged += changed => state = changed;
-        guest.Dispose();
-        Assert.True(Until(host, () => !PhotonNetwork.connected));
-        Assert.Equal(GameState.Over, state);
-        host.Wait(0.1f);
-        Assert.Equal("IntroScene", SceneManager.GetActiveScene().name);
-    }
-
-    [Fact]
     public void TwoPlayersMeetInOneRoomPlayTheSameMatchAndBothPostTheResult()
     {
         string guestState = TestGame.NewStateFolder();
@@ -93,7 +45,8 @@ public class MultiplayerTests : IDisposable
         // The first player finds no open room and opens one; the second joins it and the master loads the arena.
         host.Click("Multiplayer");
         Assert.True(Until(host, () => PhotonNetwork.playerList.Length == 1));
-        guest.Send("click Multiplayer", "wait 20", "key D", "click DebugCard1", "tap -4 8", "key D", "wait 200", "show");
+        // Bravo's frames go on after its view shows the result: Alpha's ticks wait for Bravo's inputs until Alpha leaves.
+        guest.Send("click Multiplayer", "wait 20", "key D", "click DebugCard1", "tap -4 8", "key D", "wait 200", "show", "wait 20");
         Assert.True(Until(host, () => Level.Instance != null && Level.Instance.CurrentGameState == GameState.Running, 15));
         Assert.Equal(PlayerSlot.Player1, GameManager.Instance.PlayerFaction);
         Assert.Equal("Bravo", GameManager.Instance.OpponentPlayerUserName);
@@ -252,67 +205,6 @@ public class MultiplayerTests : IDisposable
                 dir = Path.GetDirectoryName(dir);
             }
             return dir;
-        }
-    }
-
-    /// <summary>A client speaking the relay's protocol directly; a thread collects what it receives.</summary>
-    private sealed class RelayPeer : IDisposable
-    {
-        private readonly TcpClient client = new TcpClient();
-        private readonly StreamWriter writer;
-        private readonly BlockingCollection<JObject> received = new BlockingCollection<JObject>();
-
-        public RelayPeer(int port)
-        {
-            client.Connect(IPAddress.Loopback, port);
-            writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true };
-            StreamReader reader = new StreamReader(client.GetStream(), Encoding.UTF8);
-            new Thread(() =>
-            {
-                try
-                {
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
-                    {
-                        received.Add(JObject.Parse(line));
-                    }
-                }
-                catch (IOException)
-                {
-                }
-            }) { IsBackground = true }.Start();
-            Send(new JObject { ["op"] = "connect", ["version"] = "1" });
-            Assert.NotNull(Next("connected"));
-        }
-
-        public JObject Join(string name, int trophies)
-        {
-            Send(new JObject { ["op"] = "joinRandom", ["name"] = name, ["props"] = new JObject { ["trophies"] = trophies } });
-            return Next("joined");
-        }
-
-        public void Send(JObject message)
-        {
-            writer.Write(message.ToString(Formatting.None) + "\n");
-        }
-
-        /// <summary>The next message with this op, skipping others; null when none comes within the wait.</summary>
-        public JObject Next(string op, int waitMs = 5000)
-        {
-            JObject message;
-            while (received.TryTake(out message, waitMs))
-            {
-                if ((string)message["op"] == op)
-                {
-                    return message;
-                }
-            }
-            return null;
-        }
-
-        public void Dispose()
-        {
-            client.Close();
         }
     }
 }

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -72,18 +71,16 @@ internal sealed class PhotonConnection {
     }
 
     /// <summary>
-    /// Takes the input that player `actor` sent for `tick`, waiting for it up to timeoutMs. False
-    /// when it did not come in time, or that player left, or the connection ended.
+    /// Takes the input that player `actor` sent for `tick`, waiting for it as long as it takes.
+    /// False when that player left, or the connection ended.
     /// </summary>
-    internal bool TakeInput(int actor, int tick, int timeoutMs, out JToken data) {
-        Stopwatch waited = Stopwatch.StartNew();
+    internal bool TakeInput(int actor, int tick, out JToken data) {
         lock (inputs) {
             while (!inputs.Remove((actor, tick), out data)) {
-                int left = timeoutMs - (int)waited.ElapsedMilliseconds;
-                if (closed || leftActors.Contains(actor) || left <= 0) {
+                if (closed || leftActors.Contains(actor)) {
                     return false;
                 }
-                Monitor.Wait(inputs, left);
+                Monitor.Wait(inputs);
             }
             return true;
         }

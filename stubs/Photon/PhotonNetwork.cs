@@ -293,12 +293,12 @@ public static class PhotonNetwork {
     }
 
     /// <summary>
-    /// The lockstep input of the player with this actor id for a tick, waited for up to
-    /// timeoutMs; false when it did not come, that player left, or there is no connection.
+    /// The lockstep input of the player with this actor id for a tick, waited for as long as it
+    /// takes; false when that player left, or there is no connection.
     /// </summary>
-    internal static bool TakeLockstepInput(int actorId, int tick, int timeoutMs, out JToken data) {
+    internal static bool TakeLockstepInput(int actorId, int tick, out JToken data) {
         data = null;
-        return connection != null && connection.TakeInput(actorId, tick, timeoutMs, out data);
+        return connection != null && connection.TakeInput(actorId, tick, out data);
     }
 
     /// <summary>

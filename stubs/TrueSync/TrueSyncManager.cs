@@ -15,14 +15,12 @@ namespace TrueSync {
     /// not in a room. With one player the tick runs at once. With more, the ticks are numbered
     /// from 1: the local input of a tick goes to the others through Photon (once), and the tick
     /// runs when every other player's input for it has come, so all clients run the same ticks
-    /// with the same inputs. Each missing input is waited for up to InputWaitMs of wall-clock
-    /// time (the other client runs its frames meanwhile); when one does not come in that time,
-    /// the frame goes on without the tick, and later frames do not wait until inputs come again.
+    /// with the same inputs. Each missing input is waited for as long as it takes (the other
+    /// client runs its frames meanwhile, or its player is idle at its prompt); only when that
+    /// player left the room or the connection ended does the frame go on without the tick.
     /// </summary>
     public class TrueSyncManager : MonoBehaviour {
         private static TrueSyncManager current;
-
-        private const int InputWaitMs = 2000;
 
         /// <summary>
         /// Each prefab is instantiated once per player when the session starts.
@@ -45,7 +43,6 @@ namespace TrueSync {
         private readonly Dictionary<byte, InputData> remoteInputs = new Dictionary<byte, InputData>();
         private int tick = 1;
         private int sentTick;
-        private bool othersStalled;
 
         /// <summary>
         /// The tick length of the running manager, zero when there is none.
@@ -77,7 +74,7 @@ namespace TrueSync {
             pendingTime += Time.deltaTime;
             while (pendingTime + 1e-6 >= step) {
                 if (!RunTick()) {
-                    // Waiting for other players' input: time does not run ahead of the tick.
+                    // An input that will not come (its player left, or the connection ended): time does not run ahead of the tick.
                     pendingTime = step;
                     return;
                 }
@@ -188,7 +185,7 @@ namespace TrueSync {
 
         /// <summary>
         /// The inputs of all players for the current tick, by player id: the local one, and the
-        /// others' from Photon. False while one is missing.
+        /// others' from Photon, waited for. False when one will not come.
         /// </summary>
         private bool TryGetTickInputs(InputData localInput, out Dictionary<byte, InputData> inputs) {
             inputs = new Dictionary<byte, InputData>();
@@ -205,14 +202,9 @@ namespace TrueSync {
                     continue;
                 }
                 JToken data;
-                if (!PhotonNetwork.TakeLockstepInput(actorIds[player.Id], tick, othersStalled ? 0 : InputWaitMs, out data)) {
-                    if (!othersStalled) {
-                        Debug.Log("TrueSyncManager: tick " + tick + " waits for the input of " + player.Name + ".");
-                    }
-                    othersStalled = true;
+                if (!PhotonNetwork.TakeLockstepInput(actorIds[player.Id], tick, out data)) {
                     return false;
                 }
-                othersStalled = false;
                 remoteInputs[player.Id] = InputData.FromJson(data);
             }
             foreach (var remote in remoteInputs) {
