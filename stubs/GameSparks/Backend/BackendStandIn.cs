@@ -4,7 +4,7 @@ using System;
 
 namespace GameSparks.Backend {
     /// <summary>
-    /// Every answer is computed from the request and the stored state (BackendStore). Like the
+    /// Every answer is computed from the request and the stored state (BackendStore), under its lock. Like the
     /// client SDK, this process has one session: the player of the last device authentication.
     /// An answer holds either "error" (an object naming what went wrong) or the result fields.
     /// </summary>
@@ -12,6 +12,7 @@ namespace GameSparks.Backend {
         private static string sessionPlayerId;
 
         public static JObject Answer(JObject request) {
+            using IDisposable held = BackendStore.Lock();
             string requestClass = (string)request["@class"];
             if (requestClass == ".DeviceAuthenticationRequest") {
                 return DeviceAuthentication(request);

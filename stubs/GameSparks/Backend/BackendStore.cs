@@ -3,17 +3,16 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
+using System.Threading;
 
 namespace GameSparks.Backend {
     /// <summary>
     /// The file is named by the setting WARZONE_BACKEND_STATE (default state/backend.json under
-    /// the current directory). It is read at first use and written after each change; when the
-    /// setting names another file, or another process has written the file since, it is read again.
+    /// the current directory). Each request holds the lock (Lock): under it the file is read anew
+    /// and written after each change, so processes sharing the file keep each other's changes.
     /// </summary>
     internal static class BackendStore {
         private static JObject state;
-        private static string loadedPath;
-        private static DateTime loadedWriteTime;
 
         public static string StatePath {
             get {
@@ -30,12 +29,9 @@ namespace GameSparks.Backend {
         /// </summary>
         public static JObject State {
             get {
-                string path = StatePath;
-                DateTime writeTime = File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
-                if (state == null || path != loadedPath || writeTime != loadedWriteTime) {
-                    state = writeTime == DateTime.MinValue ? new JObject() : (JObject)JsonText.Parse(File.ReadAllText(path));
-                    loadedPath = path;
-                    loadedWriteTime = writeTime;
+                if (state == null) {
+                    string path = StatePath;
+                    state = File.Exists(path) ? (JObject)JsonText.Parse(File.ReadAllText(path)) : new JObject();
                     if (state["players"] == null) {
                         state["players"] = new JObject();
                     }
@@ -51,14 +47,30 @@ namespace GameSparks.Backend {
             get { return (JObject)State["players"]; }
         }
 
+        /// <summary>
+        /// The lock shared by the processes: the file beside the state file ending in ".lock", held
+        /// open exclusively (tried again until no one else holds it). The state is read anew under it.
+        /// </summary>
+        public static IDisposable Lock() {
+            string path = StatePath;
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            while (true) {
+                try {
+                    FileStream held = new FileStream(path + ".lock", FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+                    state = null;
+                    return held;
+                } catch (IOException) {
+                    Thread.Sleep(5);
+                }
+            }
+        }
+
         public static void Save() {
             string path = StatePath;
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            string temp = path + ".tmp";
+            string temp = path + "." + Guid.NewGuid().ToString("N") + ".tmp";
             File.WriteAllText(temp, state.ToString(Formatting.Indented));
             File.Move(temp, path, true);
-            loadedPath = path;
-            loadedWriteTime = File.GetLastWriteTimeUtc(path);
         }
     }
 }
