@@ -75,7 +75,9 @@ public class GameHost {
                 }
                 break;
             case "scene":
+                // Loaded at the end of one frame, started in the next.
                 SceneManager.LoadScene(words[1]);
+                Frame();
                 Frame();
                 break;
             case "show":

@@ -44,8 +44,8 @@ public static class Prefabs {
         }
     }
 
-    /// <summary>An entity's model, controller and view on its prefab's root, with the effects its view spawns.</summary>
-    public static EntityModel EntityParts(GameObject root, List<PrefabMapping> effects) {
+    /// <summary>An entity's model, controller and view on its prefab's root, with the effects its view spawns (all blank).</summary>
+    public static EntityModel EntityParts(GameObject root) {
         Entity entity = root.AddComponent<Entity>();
         EntityModel model = entity.Model = root.AddComponent<EntityModel>();
         model.RootObject = root;
@@ -57,7 +57,7 @@ public static class Prefabs {
         EntityView view = entity.View = root.AddComponent<EntityView>();
         view.Model = model;
         view.AudioSourcesMapping = new List<AudioSourceMapping>();
-        view.PrefabMapping = effects;
+        view.PrefabMapping = new List<PrefabMapping> { EffectMapping(PrefabId.SpawnEffect), EffectMapping(PrefabId.DeathEffect), EffectMapping(PrefabId.DoTEffect) };
         return model;
     }
 
@@ -92,7 +92,7 @@ public static class Prefabs {
         }
         Relay(root);
         root.AddComponent<PhotonView>();
-        EntityModel model = EntityParts(root, new List<PrefabMapping> { EffectMapping(PrefabId.SpawnEffect), EffectMapping(PrefabId.DeathEffect) });
+        EntityModel model = EntityParts(root);
 
         if (spell) {
             Spell(root, unit, weapons[unit.attacks]);

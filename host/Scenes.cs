@@ -16,9 +16,9 @@ public static class Scenes {
         SceneManager.RegisterScene(Boot, BuildBoot);
         SceneManager.RegisterScene("TutorialScene", BuildTutorial);
         SceneManager.RegisterScene("IntroScene", IntroScene.Build);
+        Prefabs.Register();
         MatchScenes.Register();
         ToolScenes.Register();
-        Prefabs.Register();
     }
 
     /// <summary>The first scene: the objects kept alive across scenes, and the splash screen.</summary>

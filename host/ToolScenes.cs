@@ -84,7 +84,6 @@ public static class ToolScenes {
     /// behaviours listen on, deploy time, behaviour tree and death at zero health, optionally a move behaviour (FollowPath or
     /// GoToWaypoint) with the Moving view, an aggro range and a weapon, each range on a child with its own
     /// rigidbody so that only the body touches waypoints. No projectiles: the weapon damages directly.
-    /// Not a ghost, since the test scene drops it at once.
     /// </summary>
     private static GameObject TestUnit(string name, string tree, Type move, bool aggro, bool armed) {
         GameObject root = Object(name);
@@ -92,8 +91,7 @@ public static class ToolScenes {
         root.AddComponent<Rigidbody2D>();
         root.AddComponent<CircleCollider2D>().isTrigger = true;
         Set(root.AddComponent<Triggerable2DColliderRelay>(), "EntitiesInRange", new List<Entity>());
-        EntityModel model = Prefabs.EntityParts(root, new List<PrefabMapping>());
-        model.IsGhost = false;
+        EntityModel model = Prefabs.EntityParts(root);
 
         root.AddComponent<EntityControlBehaviour_DeployTime>();
         root.AddComponent<EntityControlBehaviour_BehaviourTree>().BehaviourTreeId = tree;

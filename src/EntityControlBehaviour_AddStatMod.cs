@@ -10,6 +10,8 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
 
     private Player TargetPlayer;
 
+    private bool StatModAdded;
+
     protected override void SetBehaviourId()
     {
         BehaviourId = "AddStatMod";
@@ -64,6 +66,7 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
 
     private void AddStatMod()
     {
+        StatModAdded = true;
         // Each case returns, so only the first Player or Self effect in the list is applied.
         foreach (StatModDefinition statModDefinition in Model.EntityConfig.StatModEffects)
         {
@@ -103,8 +106,13 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
 
     private void RemoveStatMod(Entity ignoredEntity)
     {
-        // Mirrors AddStatMod: returns after the first Player or Self effect, so add and remove
-        // stay symmetric.
+        // Mirrors AddStatMod: returns after the first Player or Self effect, and removes only once
+        // after an add (a ghost never adds), so add and remove stay symmetric.
+        if (!StatModAdded)
+        {
+            return;
+        }
+        StatModAdded = false;
         foreach (StatModDefinition statModDefinition in Model.EntityConfig.StatModEffects)
         {
             switch (statModDefinition.influenceTarget)

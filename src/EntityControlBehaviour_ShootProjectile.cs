@@ -309,7 +309,7 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
     */
     private void HandleTargetHit()
     {        
-        // Only hit-target-length spells end through hits; lifetime spells end through the watch.
+        // Only single-shot spells end through hits; lifetime spells end through the watch.
         if(this.EffectLength == EffectLength.SingleShot)
         {
             ProjectilesDestroyedAmount++;

@@ -65,6 +65,7 @@ public class EntityIntegrationTest : MonoBehaviour {
     model.CurrentActionState = EntityActionState.Idle;
     model.Setup(config, MoveTarget);
     model.PlayerSlotBelongingTo = playerSlot;
+    model.IsGhost = false;
   }
 
   private void SetupController(EntityController controller) {

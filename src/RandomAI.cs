@@ -67,7 +67,7 @@ public class RandomAI
         Enabled = true;
         getCardsFromMissionData(); // from arena level of player
         getStartHand();
-        IsLongMap = SceneManagerHelper.ActiveSceneName.Equals("OneVsOneLongMatch");
+        IsLongMap = SceneManagerHelper.ActiveSceneName.StartsWith("OneVsOneLongMatch");
         generateSpawnSpots();
     }
 

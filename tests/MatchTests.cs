@@ -268,9 +268,14 @@ public class MatchTests
         host.Wait(2);
         Assert.True(Own.CurrentEnergyPoints >= 9);
 
+        // The previews destroyed as the cards land remove no stat mod.
+        System.IO.TextWriter stderr = Console.Error;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetError(log);
         Play(host, "ud_4_01", -3, -3);   // gun turret, in range of the relay tower
         Play(host, "ud_4_06", 3, -10);   // supply depot: +2 energy capacity
         Play(host, "ud_4_04", 7, -11);   // drone factory: drones on deploy and then every 8 s
+        Play(host, "ud_4_05", 0, -6);    // power plant: +1 energy every 5 s
         Play(host, "ud_4_08", -7, -11);  // command post: +150 health to own units around it
         Play(host, "ud_1_01", -7, -9);
         Assert.All(Units(PlayerSlot.Player1, "ud_1_01"), e => Assert.Equal(160 + 150, e.Model.MaxHealth));
@@ -282,6 +287,12 @@ public class MatchTests
         Assert.Empty(Units(PlayerSlot.Player1, "ud_4_07"));
         // The riflemen walked out of the command post's range and lost its effect.
         Assert.All(Units(PlayerSlot.Player1, "ud_1_01"), e => Assert.Equal(160, e.Model.MaxHealth));
+
+        Play(host, "ud_4_06", 3, -6);    // a second supply depot, beside the standing one: +2 more
+        host.Wait(2.5f);
+        Console.SetError(stderr);
+        Assert.Equal(14, Own.MaxEnergyPoints);
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]

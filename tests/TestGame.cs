@@ -20,6 +20,8 @@ public static class TestGame {
         Environment.SetEnvironmentVariable("WARZONE_DEVICE_ID", deviceId);
         Environment.SetEnvironmentVariable("WARZONE_DATA", Path.Combine(RepoRoot(), "data"));
         EngineLoop.Reset();
+        // A new process starts single-player; a multiplayer test before this one would leave it off.
+        GameManager.IsSinglePlayer = true;
         GameHost host = new GameHost(new StringWriter());
         host.Start();
         return host;

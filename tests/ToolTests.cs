@@ -9,12 +9,11 @@ using Xunit;
 public class ToolTests
 {
     [Fact]
-    public void EntityTestSceneSpawnsADataUnitSwitchesItsMovingOffAndOnAndDestroysIt()
+    public void EntityTestSceneSpawnsADataUnitSwitchesItsMovingOffAndOnDestroysItAndDataUnitsFight()
     {
         GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test");
         host.Wait(3);
         host.Execute("scene " + ToolScenes.EntityTest);
-        host.Frame();
         Assert.True(host.Select("Entity", "ud_1_01"));
         host.Select("Player", "Player2");
         host.Type("PosY", "-8");
@@ -41,6 +40,18 @@ public class ToolTests
         host.Click("Destroy");
         Assert.True(EntityIntegrationTest.Instance.TestedEntity == null);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Entity>());
+
+        // A gun turret and a light tank, dropped at once, are no previews: they fight.
+        host.Select("Entity", "ud_4_01");
+        host.Select("Player", "Player1");
+        host.Type("PosY", "-2");
+        host.Click("Spawn");
+        host.Select("Entity", "ud_2_01");
+        host.Select("Player", "Player2");
+        host.Type("PosY", "6");
+        host.Click("Spawn");
+        host.Wait(4);
+        Assert.True(EntityIntegrationTest.Instance.TestedEntity.Model.CurrentHealth.AsFloat() < 950);
     }
 
     [Fact]
@@ -49,7 +60,6 @@ public class ToolTests
         GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-dummy");
         host.Wait(3);
         host.Execute("scene " + ToolScenes.EntityTest);
-        host.Frame();
 
         Assert.Throws<ArgumentException>(() => EntityIntegrationTest.Instance.SpawnUnit("NoSuchUnit", PlayerSlot.Player1, Vector3.zero));
         host.Frame();
