@@ -92,7 +92,9 @@ public class CardInfoPopupHandler : MonoBehaviour
 
 	public void Initialise(CommanderData unit, Action<string> callback)
 	{
+		this.unit = null;
 		onSelectCallback = callback;
+		callbackID = unit.uniqueID;
 		unitIconHolder.Initialise(unit, null);
 		unitNameTF.text = unit.hero_name;
 		unitDescriptionTF.text = unit.hero_desc;
@@ -123,8 +125,8 @@ public class CardInfoPopupHandler : MonoBehaviour
 				Debug.LogWarning("ATTEMPTING TO UPGRADE A NON SUPPORTED UNIT TYPE");
 				break;
 			}
-			// Closes the popup straight away. The upgrade popup appears in the callback, whatever
-			// value bSuccess has.
+			// Closes the popup straight away. The upgrade popup appears in the callback once the
+			// upgrade has succeeded.
 			Action<bool, unitData> callback = OnUpgradeComplete;
 			GlobalAppData.instance.RequestUpgrade(unit.uniqueID, callback);
 			OnButtonPressed("close");
@@ -135,6 +137,10 @@ public class CardInfoPopupHandler : MonoBehaviour
 
 	private void OnUpgradeComplete(bool bSuccess, unitData unit)
 	{
+		if (!bSuccess)
+		{
+			return;
+		}
 		upgradePopup.gameObject.SetActive(true);
 		upgradePopup.Initialise(unit);
 	}

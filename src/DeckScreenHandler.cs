@@ -134,7 +134,7 @@ public class DeckScreenHandler : ScreenHandlerBase
         }
 
         // Example: costs 3, 4 and 5 plus one empty slot give 12 / 3, shown as "4.0".
-        float averageCost = totalCost / (float)totalCards;
+        float averageCost = totalCards > 0 ? totalCost / (float)totalCards : 0f;
         averageCostTF.text = averageCost.ToString("0.0");
     }
 
@@ -214,9 +214,14 @@ public class DeckScreenHandler : ScreenHandlerBase
     {
         string currentUnitID = GlobalAppData.instance.playerProfile.hands[GlobalAppData.instance.activeDeckIndex].unitIDs[index];
 
-        // With no card selected, clicking a hand slot only shows that card's info.
+        // With no card selected, clicking a hand slot only shows that card's info; an empty slot
+        // does nothing.
         if (selectedCard == null)
         {
+            if (string.IsNullOrEmpty(currentUnitID))
+            {
+                return;
+            }
             unitData data = GlobalAppData.instance.unitsDictionary[currentUnitID];
             cardInfoDisplay.gameObject.SetActive(true);
             cardInfoDisplay.Initialise(data, null, false);

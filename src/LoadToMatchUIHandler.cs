@@ -31,6 +31,11 @@ public class LoadToMatchUIHandler : MonoBehaviour {
         GameManager.Instance.OnPlayerConnected += HandlePlayerConnected;
     }
 
+    void OnDestroy() {
+        if (GameManager.Instance != null)
+            GameManager.Instance.OnPlayerConnected -= HandlePlayerConnected;
+    }
+
     void HandleUIFinished() {
         UIFinished = true;
     }

@@ -97,11 +97,23 @@ public class LuckyBoxLootDisplayHandler : MonoBehaviour
 
     public void ShowCoins()
     {
-        // With no coins, the coin card is skipped and the cards start at index 0.
+        // With no coins, the coin card is skipped: the gems come next if any, else the cards from
+        // index 0, else Complete.
         if (data.sc == 0)
         {
             counter = 0;
-            ShowUnit();
+            if (data.hc > 0)
+            {
+                ShowGems();
+            }
+            else if (data.cards == null || data.cards.Length == 0)
+            {
+                Complete();
+            }
+            else
+            {
+                ShowUnit();
+            }
         }
         else
         {

@@ -49,10 +49,16 @@ public class MenuScreenScrollManager : MonoBehaviour, IDragHandler, IBeginDragHa
     /// The drag must pass a twentieth of the screen width before the strip moves, so small taps do
     /// not shift screens.
     /// </summary>
-    float distanceUntilDraggingStarts = Screen.width / 20;
+    float distanceUntilDraggingStarts;
     float dragDistance = 0;
     bool activateDragging = false;
     bool bBlockScreenInitialise = false;
+
+    void Awake()
+    {
+        distanceUntilDraggingStarts = Screen.width / 20;
+    }
+
     public void InitialiseFooterButton()
     {
         for (int j = 0; j < footerButtons.Length; j++)
@@ -81,6 +87,7 @@ public class MenuScreenScrollManager : MonoBehaviour, IDragHandler, IBeginDragHa
         float anchorOffset = (float)newScreenIndex * screenAnchorDistance;
        
         startPos = this.gameObject.transform.localPosition;
+        LerpVal = 0;
 
         endPos = new Vector3(-anchorOffset, 0, 0);
 

@@ -12,12 +12,14 @@ public class PopupManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Popups queue in arrival order, and each add immediately tries to show the oldest one.
+    /// Popups queue in arrival order; an add shows the oldest one unless a popup is already on
+    /// screen, whose close shows the next.
     /// </summary>
     public void AddPopup(PopupData data)
     {
         displayList.Add(data);
-        AttemptToShowPopup();
+        if (!messagePopup.gameObject.activeInHierarchy)
+            AttemptToShowPopup();
     }
 
     /// <summary>

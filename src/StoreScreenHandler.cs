@@ -34,7 +34,9 @@ public class StoreScreenHandler : ScreenHandlerBase
         loadingOverlay.SetActive(true);
 
         // Needs to update data, in case player status has changed, e.g. has not bought card previously.
-        PopulateCardScroller();
+        // Before the store data has arrived, its callback fills the scroller.
+        if (data != null)
+            PopulateCardScroller();
     }
 
     private void StoreDataCallback(bool bSuccess, StoreData data) {

@@ -144,6 +144,21 @@ public class MenuTests
     }
 
     [Fact]
+    public void AChestWithoutCoinsOrCardsRevealsItsGems()
+    {
+        GameHost host = NewPlayerInMenu();
+        Edit(s => s["dataTables"] = new JObject { ["boxStore"] = new JArray {
+            new JObject { ["uniqueID"] = "lbi_01_1", ["boxID"] = "free_box", ["arena"] = 1, ["hc"] = 2 } } });
+        host.Click("OpenFreeChest");
+        host.Wait(2.5f);
+        Assert.Contains("ItemName: Credits", host.Show());
+        host.Wait(10);
+        string view = host.Show();
+        Assert.Contains("Gems: 12", view);
+        Assert.Contains("Screen: FIGHT", view);
+    }
+
+    [Fact]
     public void DeckShowsCardInfoSwitchesHandsMakesANewDeckAndSwapsACard()
     {
         GameHost host = NewPlayerInMenu();
@@ -219,6 +234,17 @@ public class MenuTests
         host.Click("Hand2");
         Assert.Contains("UnitName: Assault Troopers", host.Show());
         Assert.False(host.Click("Upgrade"));
+
+        // The backend no longer knows the account: the upgrade's save fails and no upgrade is shown.
+        Edit(s => Player(s)["profile"]["softCurrency"] = 25);
+        host = Restart();
+        host.Click("DeckTab");
+        host.Wait(1);
+        Edit(s => s["players"] = new JObject());
+        host.Click("Hand3");
+        Assert.True(host.Click("Upgrade"));
+        host.Wait(3);
+        Assert.DoesNotContain("CardLevel:", host.Show());
     }
 
     [Fact]
@@ -302,6 +328,15 @@ public class MenuTests
         string view = host.Show();
         Assert.Contains("Achievement: WINNER OF MATCHES", view);
         Assert.Contains("Goal: Collect 20 cards", view);
+
+        // A second message waits until the first is closed.
+        UIManager.instance.ShowPopup(new PopupData { headerText = "First", bodyText = "One" });
+        UIManager.instance.ShowPopup(new PopupData { headerText = "Second", bodyText = "Two" });
+        Assert.Contains("MessageHeader: First", host.Show());
+        host.Click("CloseMessage");
+        Assert.Contains("MessageHeader: Second", host.Show());
+        host.Click("CloseMessage");
+        Assert.DoesNotContain("MessageHeader:", host.Show());
     }
 
     [Fact]
