@@ -44,11 +44,13 @@ public class AlmeliaUtility
 
 	/// <summary>
 	/// Frame-rate aware exponential approach toward a target that itself moves. t scales with
-	/// deltaTime, so a zero deltaTime or zero speed divides by zero.
+	/// deltaTime; with a zero deltaTime or zero speed the follower stays where it was.
 	/// </summary>
 	public static Vector3 SmoothApproach( Vector3 pastPosition, Vector3 pastTargetPosition, Vector3 targetPosition, float speed)
 	{
 		float t = Time.deltaTime * speed;
+		if (t == 0f)
+			return pastPosition;
 		// v is the target's displacement this frame divided by t; adding it back before the decay
 		// keeps the follower from lagging a moving target.
 		Vector3 v = ( targetPosition - pastTargetPosition ) / t;
@@ -79,14 +81,13 @@ public class AlmeliaUtility
 
         FileStream fs = fileInfo.OpenRead();
         fs.Read(data, 0, MaxDataSize);
+        fs.Close();
         string jsonString = System.Text.Encoding.UTF8.GetString(data, 0, data.Length);
         object jsonObject = Zaltavik.Json.Deserialize(jsonString);
         Dictionary<string, object> jsonDictionary = jsonObject as Dictionary<string, object>;
-        // Throws if the file does not parse to an object or lacks a "version" key; the stream is
-        // then left open because there is no finally block.
+        // Throws if the file does not parse to an object or lacks a "version" key.
         dataVersion = System.Convert.ToInt32(jsonDictionary["version"]);
 
-        fs.Close();
         return true;
     }
 
@@ -121,9 +122,8 @@ public class AlmeliaUtility
         // ASCII encoding replaces any non-ASCII characters from the serialized JSON with '?'.
         byte[] newData = System.Text.Encoding.ASCII.GetBytes(jsonString1);
 
-        // OpenWrite does not truncate. If the new JSON is shorter than the old content, old bytes
-        // remain at the end of the file.
-        fs = fileInfo.OpenWrite();
+        // Create truncates, so no old bytes remain after a shorter new JSON.
+        fs = fileInfo.Create();
         fs.Seek(0, SeekOrigin.Begin);
         fs.Write(newData, 0, newData.Length);
         fs.Close();

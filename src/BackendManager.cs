@@ -121,7 +121,12 @@ public class BackendManager : MonoBehaviour {
                     success = true;
                 }
                 callback(success,result.userData);
-            }, null);
+            },
+            error =>
+            {
+                LogUtil.Error(error);
+                callback(false, null);
+            });
     }
 
     public void UpdateUserData(ProfileData userData, Action<bool> callback)
@@ -395,6 +400,10 @@ public class BackendManager : MonoBehaviour {
                         else
                         {
                             Debug.LogWarning("UPGRADE SAVE FAILED");
+                            GlobalAppData.instance.playerProfile.cardCollection[id].level--;
+                            GlobalAppData.instance.playerProfile.cardCollection[id].owned += upg.upgInfo.cardCost;
+                            GlobalAppData.instance.playerProfile.softCurrency += upg.upgInfo.scCost;
+                            GlobalAppData.instance.playerProfile.xp -= upg.upgInfo.xpReward;
                             if (callback != null)
                                 callback(false, upg);
                         }
@@ -514,7 +523,8 @@ public class BackendManager : MonoBehaviour {
         if (GlobalAppData.instance.playerProfile.softCurrency >= card.cost)
         {
             GlobalAppData.instance.playerProfile.softCurrency -= card.cost;
-            if (GlobalAppData.instance.playerProfile.cardCollection.ContainsKey(card.id))
+            bool bOwned = GlobalAppData.instance.playerProfile.cardCollection.ContainsKey(card.id);
+            if (bOwned)
             {
                 GlobalAppData.instance.playerProfile.cardCollection[card.id].owned += 1;
             }
@@ -540,6 +550,11 @@ public class BackendManager : MonoBehaviour {
                     else
                     {
                         Debug.LogWarning("STORE CARD PURCHASE SAVE FAILED");
+                        GlobalAppData.instance.playerProfile.softCurrency += card.cost;
+                        if (bOwned)
+                            GlobalAppData.instance.playerProfile.cardCollection[card.id].owned -= 1;
+                        else
+                            GlobalAppData.instance.playerProfile.cardCollection.Remove(card.id);
                         if (callback != null)
                             callback(false, data);
                     }

@@ -24,9 +24,9 @@ public class DeserializationHelper
 
             try
             {
-                // float.Parse follows the current culture's decimal separator. Entries that fail
-                // are logged and skipped, so the list can be shorter than the segments.
-                floatValue = float.Parse(value);
+                // The decimal separator is always '.', whatever the current culture. Entries that
+                // fail are logged and skipped, so the list can be shorter than the segments.
+                floatValue = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                 floatList.Add(floatValue);
             }
             catch (System.Exception)

@@ -77,6 +77,10 @@ public class EntityIntegrationTest : MonoBehaviour {
   }
 
   public void SetBehaviourActivation(string behaviour, bool newActivationState) {
+    if (TestedEntity == null) {
+      Debug.Log("Cannot change behaviour. Entity has not been created and is null!");
+      return;
+    }
     string controllerBehaviourName = string.Empty;
     string viewBehaviourName = string.Empty;
 

@@ -104,12 +104,10 @@ internal class GameSparksAPI : IBackendAPI
 				LogUtil.Info("Account Details. " + response);
 				Zaltavik.GetUserDataResult getUserDataResult = new Zaltavik.GetUserDataResult();
 				// This default is overwritten on the next line, so userData holds whatever the
-				// deserializer returns for the "custom" data.
+				// deserializer returns for the "custom" data, or null when there is none.
 				getUserDataResult.userData = new ProfileData();
-				// If the script data has no "custom" entry, gSData is null and reading its JSON
-				// throws inside the response handler.
-				GSData gSData = response.ScriptData.GetGSData("custom");
-				getUserDataResult.userData = JsonWrapper.DeserializeObject<ProfileData>(gSData.JSON);
+				GSData gSData = (response.ScriptData != null) ? response.ScriptData.GetGSData("custom") : null;
+				getUserDataResult.userData = (gSData != null) ? JsonWrapper.DeserializeObject<ProfileData>(gSData.JSON) : null;
 				resultCallback(getUserDataResult);
 			}
 			else

@@ -33,6 +33,7 @@ public class GameSparksDataUpdater : MonoBehaviour
             StreamReader sReader = new StreamReader(myFile);
 
             string sDataValue = sReader.ReadToEnd();
+            sReader.Close();
 
             string tableName = Path.GetFileNameWithoutExtension(file.Name);
 
@@ -58,6 +59,10 @@ public class GameSparksDataUpdater : MonoBehaviour
             if (!response.HasErrors)
             {
 
+            }
+            else
+            {
+                LogUtil.Error("[SSLog] Upload of table " + tableName + " failed: " + response.Errors.JSON.ToString(), null);
             }
             // done is set even when the response has errors, so a failed upload doesn't stop the
             // remaining tables.

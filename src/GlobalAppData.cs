@@ -492,8 +492,7 @@ public class GlobalAppData : MonoBehaviour
 	/// <summary>
 	/// If no row matches the current arena, index stays 0. Each promotion or demotion moves one
 	/// row, recurses until stable and saves after every step. Example: arenaLevel 0 always promotes
-	/// to arenaDataList[1].Arena. A promotion needs a row after index, and a demotion needs a row
-	/// before it.
+	/// to arenaDataList[1].Arena. The last row never promotes, and a demotion needs a row before it.
 	/// </summary>
 	public void updateArenaLevel(){
 		int index = 0;
@@ -504,7 +503,7 @@ public class GlobalAppData : MonoBehaviour
 			}
 		}
 		
-		if(playerProfile.trophies >= arenaDataList[index].GoUp || playerProfile.arenaLevel == 0){
+		if(index + 1 < arenaDataList.Count && (playerProfile.trophies >= arenaDataList[index].GoUp || playerProfile.arenaLevel == 0)){
 			Debug.Log("Rank Up Arena");
 			index++;
 			playerProfile.arenaLevel = arenaDataList[index].Arena;

@@ -133,9 +133,9 @@ public class LuckyBox
             if (remainingTime > 0)
             {
                 GlobalVariableDictionary globals = GlobalAppData.instance.globalVariableDictionary;
-                // Cooldown divided by box count is integer division before the * 60, e.g. 10 / 4 *
-                // 60 = 120, not 150. A result of 0 makes the modulo below throw.
-                int refreshTime = globals.battleBoxCooldownTime() / globals.maxBattleBoxCount() * 60;
+                // The cooldown is turned into seconds before it is divided by the box count, e.g.
+                // 10 * 60 / 4 = 150.
+                int refreshTime = globals.battleBoxCooldownTime() * 60 / globals.maxBattleBoxCount();
                 return remainingTime % refreshTime;
             }
             return 0;
@@ -145,7 +145,7 @@ public class LuckyBox
         {
             GlobalVariableDictionary globals = GlobalAppData.instance.globalVariableDictionary;
             int max = globals.maxBattleBoxCount();
-            int refreshTime = globals.battleBoxCooldownTime() / globals.maxBattleBoxCount() * 60;
+            int refreshTime = globals.battleBoxCooldownTime() * 60 / globals.maxBattleBoxCount();
             int remainingTime = GetRemainingTimeForBattleBox();
             if (remainingTime > 0)
             {

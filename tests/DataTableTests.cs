@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 using Zaltavik;
 
@@ -16,5 +17,21 @@ public class DataTableTests
         Assert.Equal(3, unit.cost);
         Assert.Equal(1.5f, unit.moveSpeed);
         Assert.Null(unit.prefabId);
+    }
+
+    [Fact]
+    public void HeroChargesReadWithAPointWhateverTheCulture()
+    {
+        CultureInfo before = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            CommanderData commander = new CommanderData { heroEnergyCharges = "0.5:1.25" };
+            Assert.Equal(new List<float> { 0.5f, 1.25f }, commander.GetAllHeroCharges());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = before;
+        }
     }
 }

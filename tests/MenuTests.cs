@@ -103,6 +103,11 @@ public class MenuTests
         host = Restart();
         Assert.Contains("Arena: Arena 1", host.Show());
         Assert.Equal(1, (int)Player(State())["profile"]["arenaLevel"]);
+
+        // Enough trophies to pass the last arena's threshold: the last arena it stays.
+        Edit(s => Player(s)["profile"]["trophies"] = 1000000);
+        host = Restart();
+        Assert.Contains("Arena: Arena 3", host.Show());
     }
 
     [Fact]
@@ -219,6 +224,44 @@ public class MenuTests
         host.Click("Hand2");
         Assert.Contains("UnitName: Assault Troopers", host.Show());
         Assert.False(host.Click("Upgrade"));
+    }
+
+    [Fact]
+    public void FailedSavesLeaveTheProfileAsItWasAndFailedLoadsAnswer()
+    {
+        GameHost host = NewPlayerInMenu();
+        Edit(s => Player(s)["profile"]["cardCollection"]["ud_1_01"]["owned"] = 2);
+        host = Restart();
+        BackendManager backend = GlobalAppData.instance.GetBackendManager();
+        bool? loaded = null;
+        Edit(s => Player(s).Remove("profile"));
+        backend.GetUserData((ok, profile) => loaded = ok);
+        Assert.False(loaded);
+
+        // The account is gone: every request fails.
+        Edit(s => s["players"] = new JObject());
+        loaded = null;
+        backend.GetUserData((ok, profile) => loaded = ok);
+        Assert.False(loaded);
+
+        host.Click("DeckTab");
+        host.Wait(1);
+        host.Click("Hand1");
+        Assert.True(host.Click("Upgrade"));
+        host.Wait(3);
+        CardCollectionInfo card = Profile.cardCollection["ud_1_01"];
+        Assert.Equal(new[] { 1, 2, 500, 0 }, new[] { card.level, card.owned, Profile.softCurrency, Profile.xp });
+        host.Click("CloseUpgrade");
+
+        host.Click("StoreTab");
+        host.Wait(1);
+        StoreCardData offer = null;
+        GlobalAppData.instance.RequestStoreData((ok, data) => offer = data.cards.OrderBy(c => c.cost).First());
+        int owned = Profile.cardCollection.ContainsKey(offer.id) ? Profile.cardCollection[offer.id].owned : 0;
+        Assert.True(host.Click(offer.id));
+        host.Wait(1.5f);
+        Assert.Equal(500, Profile.softCurrency);
+        Assert.Equal(owned, Profile.cardCollection.ContainsKey(offer.id) ? Profile.cardCollection[offer.id].owned : 0);
     }
 
     [Fact]

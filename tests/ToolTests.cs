@@ -110,6 +110,11 @@ public class ToolTests
             Assert.True(AlmeliaUtility.IncreaseDataVersionFile());
             AlmeliaUtility.LoadDataVersionFile(ref version);
             Assert.Equal(10, version);
+
+            // A pretty-printed file, longer than the JSON written back.
+            File.WriteAllText(Path.Combine(bundles, "DataVersion.json"), "{\n  \"version\": 10\n}\n");
+            Assert.True(AlmeliaUtility.IncreaseDataVersionFile());
+            Assert.Equal("{\"version\":11}", File.ReadAllText(Path.Combine(bundles, "DataVersion.json")));
         }
         finally
         {

@@ -10,7 +10,7 @@ namespace Zaltavik {
 
             // This is a static setting shared by all calls. Initialize must run before any
             // request.
-            AlmeliaAPISettings.BaseUrl = "http://intranet.backend.example:3100";
+            AlmeliaAPISettings.BaseUrl = "https://intranet.backend.example:3100";
         }
 
         public void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback,
