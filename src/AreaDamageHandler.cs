@@ -87,8 +87,7 @@ public class AreaDamageHandler : IDamageHandler
     List<Entity> FindEntitiesInRange(Vector3 posInWorldSpace, float radius, bool onlyEnemyEntities = false)
     {
         List<Entity> entities = new List<Entity>();
-        // One hit per collider. An object carrying several colliders is added, and damaged, once
-        // per collider.
+        // One hit per collider; an object carrying several colliders is added, and damaged, once.
         var hits = Physics2D.CircleCastAll(posInWorldSpace, radius, Vector3.forward);
         Collider2D[] hitColldiers = new Collider2D[hits.Length];
         for(int i = 0; i < hits.Length; ++i)
@@ -99,7 +98,7 @@ public class AreaDamageHandler : IDamageHandler
         {
             Entity e = hit.gameObject.GetComponent<Entity>();
 
-            if(e != null)
+            if(e != null && !entities.Contains(e))
             {
                 // Neutral entities count as enemies for every side.
                 bool isEnemyEntity = (e.Model.PlayerSlotBelongingTo == EnemyPlayerSlot || e.Model.PlayerSlotBelongingTo == PlayerSlot.Neutral);

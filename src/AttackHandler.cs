@@ -130,6 +130,10 @@ public class AttackHandler : MonoBehaviour
 		{
 			Destroy(laserProjectile.gameObject);
 		}
+		if (EntitiesInRange != null)
+		{
+			EntitiesInRange.ForEach(entity => entity.Model.OnDestroyed -= HandleEntityInRangeKilled);
+		}
 	}
 
 	void HandleTargetChanged(Entity obj)
@@ -408,7 +412,7 @@ public class AttackHandler : MonoBehaviour
 				ShootProjectile();
 			}
 		}
-		else
+		else if (CurrentAttackTarget != null)
 		{
 			var damager = new DirectDamageHandler(Model.PlayerSlotBelongingTo, CurrentAttackTarget.Model.PlayerSlotBelongingTo);
 			damager.DamageEntity(DamageDefinition, CurrentAttackTarget);

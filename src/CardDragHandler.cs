@@ -99,10 +99,14 @@ public class CardDragHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This expects a registered card, because it dereferences TargetCardObj before clearing it.
+	/// Puts the registered card back and clears it; a drag with no registered card is ignored.
 	/// </summary>
 	private void HandleStopDragging(Vector3 ignoredObj)
 	{
+		if (TargetCardObj == null)
+		{
+			return;
+		}
 		TargetCardRectTransform.localScale = new Vector3(1f, 1f, 1f);
 		TargetCardRectTransform.anchoredPosition = DraggedObjStartingPos;
 		TargetCardObj = null;

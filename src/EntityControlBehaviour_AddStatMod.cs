@@ -75,6 +75,10 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
             switch (statModDefinition.influenceTarget)
             {
                 case InfluenceTarget.Player:
+                    if (TargetPlayer == null)
+                    {
+                        return;
+                    }
                     TargetPlayer.AddStatMod(statModDefinition, origin);
 
                     if(statModDefinition.StatName == "EnergyOverTime")

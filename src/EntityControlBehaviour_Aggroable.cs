@@ -175,6 +175,11 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
                 Model.CurrentMoveTarget = CurrentlyAggroedEntity.gameObject;
             }
         }
+        else
+        {
+            // The last enemy left: as when it dies, the next update goes back to the path.
+            Model.CurrentAggroTarget = null;
+        }
     }
 
     private bool ColliderRaycastCheckWithLayer(Vector3 start, Vector3 target, string layerName)
@@ -208,6 +213,7 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
         if (entityInRange == null) return;
 
         EntitiesInAggroRange.Remove(entityInRange);
+        entityInRange.Model.OnDestroyed -= HandleEntityInRangeKilled;
         UpdateModelAggroTarget();
     }
 
@@ -224,8 +230,8 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
             return;
         }
 
-        // The master skips the update when nothing is in range, so the last aggro target stays
-        // set.
+        // The master skips the update when nothing is in range; the aggro target was cleared when
+        // the last one left or died.
         if (IsEnabled == false || CurrentlyAggroedEntity == null)
         {
             return;

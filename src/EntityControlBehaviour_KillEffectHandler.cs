@@ -44,10 +44,9 @@ public class EntityControlBehaviour_KillEffectHandler : EntityBehaviourBase<Enti
                 if (!Model.IsDestroyed)
                 {
                     Model.Kill();
+                    // Death damage fires after Kill, once.
+                    HandleDamage();
                 }
-                // Death damage fires after Kill, and it fires even if the unit was already
-                // destroyed.
-                HandleDamage();
                 break;
         }
     }

@@ -82,7 +82,7 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
             if (hitEntity != null)
             {
                 bool isEnemy = hitEntity.Model.PlayerSlotBelongingTo != Model.PlayerSlotBelongingTo;
-                if (isEnemy && hitEntity.Model.CurrentActionState != EntityActionState.HeldByPlayer)
+                if (isEnemy && hitEntity.Model.CurrentActionState != EntityActionState.HeldByPlayer && !possibleTargets.Contains(hitEntity))
                 {
                     possibleTargets.Add(hitEntity);
                 }
@@ -223,6 +223,7 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
                 }
                 if(StrongestEntititesInArea[index] == null)
                 {
+                    HandleTargetHit();
                     return;
                 }
                 targetPos = StrongestEntititesInArea[index].transform.position;
@@ -243,8 +244,7 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
         if (Model.PlayerSlotBelongingTo == PlayerSlot.Player2)
         {
             Quaternion temp;
-            temp = new Quaternion();
-            temp.SetFromToRotation(new Vector3(0, 0, 0), new Vector3(0, 0, 180));
+            temp = Quaternion.Euler(0, 0, 180);
             startRot *= temp;
         }
 
@@ -315,9 +315,9 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
             ProjectilesDestroyedAmount++;
             if (this.StartingPositionType == StartingPositionType.StrongestTargetsPos)
             {
-                // For strongest targets, Projectiles.Count counts only the projectiles actually
-                // fired, which can be fewer than the target transforms.
-                if (ProjectilesDestroyedAmount == Projectiles.Count)
+                // For strongest targets, one projectile is due per target found, up to the target
+                // transforms; one skipped for a dead target counts as done.
+                if (ProjectilesDestroyedAmount == Mathf.Min(StrongestEntititesInArea.Count, ProjectileTotalAmount))
                 {
                     StartCoroutine(Co_WaitBeforeDestroy());
                 }

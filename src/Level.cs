@@ -1144,9 +1144,9 @@ public class Level : TrueSyncBehaviour
                 }
             }
 
-            // If any held entity cannot be dropped, no unit is sent and spentCPAmount stays 0. The
-            // energy change and cost effect then do nothing, but OnCardsPlayedSuccessfull still
-            // fires.
+            // If any held entity cannot be dropped, no unit is sent and spentCPAmount stays 0: the
+            // held entities are destroyed as a failed drop, so OnCardsPlayedSuccessfull then finds
+            // no card to use up.
             if (canBeDropped)
             {
                 Entity firstEntity = EntitiesHeldByLocalPlayer[0];
@@ -1158,6 +1158,11 @@ public class Level : TrueSyncBehaviour
 
                 LocalPlayerInputHandler.SetupNewUnitForPlayer(firstEntity.Model.EntityConfig.UniqueID, spawnDroppedEntityAtPos, level);
                 spentCPAmount = firstEntity.Model.EntityConfig.CPCost; // this has to be synced
+            }
+            else
+            {
+                GhostsForLocalPlayer.RemoveAll(EntitiesHeldByLocalPlayer.Contains);
+                HandleUnableToDropDraggedUnits();
             }
 
             LocalPlayer.AdjustEnergyPoints(-spentCPAmount);

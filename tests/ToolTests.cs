@@ -76,6 +76,59 @@ public class ToolTests
     }
 
     [Fact]
+    public void EntityTestSceneDeploysAPlayerStatModBuildingAndTurnsTheSecondPlayersStrike()
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-spell");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        TextWriter stderr = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        // The supply depot raises its player's energy; with no match there is no player, and it just deploys.
+        host.Select("Entity", "ud_4_06");
+        host.Select("Player", "Player1");
+        host.Type("PosY", "-8");
+        host.Click("Spawn");
+        host.Wait(2.5f);
+        // The second player's orbital strike on it comes turned round, as that player's units are.
+        host.Select("Entity", "ud_5_03");
+        host.Select("Player", "Player2");
+        host.Click("Spawn");
+        host.Wait(0.1f);
+        Console.SetError(stderr);
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(-1f, UnityEngine.Object.FindObjectOfType<DelayedDirektStrike>().transform.up.y, 3);
+    }
+
+    [Fact]
+    public void EntityTestSceneUnitLetsGoOfAnEnemyThatLeavesItsAggroRange()
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-aggro");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        // A light tank held beside the lane, out of its gun's reach, sees an unarmed commando tank walk up the lane.
+        host.Select("Entity", "ud_2_01");
+        host.Select("Player", "Player1");
+        host.Type("PosX", "6");
+        host.Type("PosY", "-6");
+        host.Click("Spawn");
+        Entity tank = EntityIntegrationTest.Instance.TestedEntity;
+        host.Select("Behaviour", "MoveAlongPath");
+        host.Click("Deactivate");
+        host.Select("Entity", "ud_2_06");
+        host.Select("Player", "Player2");
+        host.Type("PosX", "0");
+        host.Click("Spawn");
+        Entity commando = EntityIntegrationTest.Instance.TestedEntity;
+        host.Wait(1.5f);
+        Assert.Same(commando, tank.Model.CurrentAggroTarget);
+
+        host.Wait(3.5f);
+        Assert.True(commando.transform.position.y > -3);
+        Assert.Null(tank.Model.CurrentAggroTarget);
+    }
+
+    [Fact]
     public void UploadSendsTheListedTablesOfTheDataFolderToTheBackend()
     {
         string state = TestGame.NewStateFolder();
