@@ -13,6 +13,7 @@ public class EntityControlBehaviour_GainWeightInState : EntityBehaviourBase<Enti
 
     private Rigidbody2D EntityRigidbody;
     private float StartingWeight;
+    private RigidbodyConstraints2D StartingConstraints;
 
 
     public override void Setup(EntityModel model, EntityController behaviourHandler)
@@ -22,6 +23,7 @@ public class EntityControlBehaviour_GainWeightInState : EntityBehaviourBase<Enti
         // StartingWeight is recorded, but only the rigidbody constraints change; WeightToGain and
         // the mass are never applied.
         StartingWeight = EntityRigidbody.mass;
+        StartingConstraints = EntityRigidbody.constraints;
         Model.OnCurrentActionStateChanged += HandleStateChange;
     }
 
@@ -46,7 +48,7 @@ public class EntityControlBehaviour_GainWeightInState : EntityBehaviourBase<Enti
 
     private void LooseWeight()
     {
-        EntityRigidbody.constraints = RigidbodyConstraints2D.None;
+        EntityRigidbody.constraints = StartingConstraints;
     }
 
     public override void UpdateBehaviour()

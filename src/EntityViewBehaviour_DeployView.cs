@@ -18,7 +18,9 @@ public class EntityViewBehaviour_DeployView : EntityBehaviourBase<EntityView> {
     }
 
     private void HandleUnitDestroy (Entity ignoredEntity) {
-        IngameUI.Instance.RemoveDeployTimerForEntity(Model.OwnEntity);
+        if(IngameUI.Instance != null) {
+            IngameUI.Instance.RemoveDeployTimerForEntity(Model.OwnEntity);
+        }
     }
 
     public override void UpdateBehaviour ()

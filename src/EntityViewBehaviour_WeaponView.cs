@@ -125,7 +125,7 @@ public class EntityViewBehaviour_WeaponView : EntityBehaviourBase<EntityView> {
       // x = left right
 
       Vector3 otherVector = targetAttackVector;
-      otherVector.z = Model.PrimaryWeaponAttackHandler.transform.position.z;
+      otherVector.z = 0f;
       float angle = Vector3.Angle(targetAttackVector, otherVector);
 
       Debug.DrawLine(Model.PrimaryWeaponAttackHandler.transform.position, Model.PrimaryWeaponAttackHandler.transform.position + targetAttackVector);

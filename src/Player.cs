@@ -238,7 +238,7 @@ public class Player
             case "cd_0_003":
                 return new HeroMechanicUnitsDied();
             default:
-                throw new Exception("Player: Unknown Hero-Id: " + HeroId);
+                throw new Exception("Player: Unknown Hero-Id: " + generalID);
         }
     }
 

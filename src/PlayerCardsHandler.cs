@@ -176,7 +176,7 @@ public class PlayerCardsHandler : MonoBehaviour
         // upper bound of Range is exclusive for ints.
         for (int newListSize = deckSize; newListSize > 0; --newListSize)
         {
-            indexToRemove = UnityEngine.Random.Range(0, newListSize);
+            indexToRemove = UnityEngine.Random.Range(0, tempList.Count);
             newList.Add(tempList[indexToRemove]);
             tempList.RemoveAt(indexToRemove);
         }

@@ -117,6 +117,9 @@ public abstract class ProjectileBase : MonoBehaviour {
   }
 
   private void DestroyProjectile(GameObject ignoredGO, EntityTypes ignoredEntityType) {
+    if (HasTargetEntity) {
+      _targetEntity.Model.OnDestroyed -= FireOnDestroy;
+    }
     Destroy(gameObject);
   }
 

@@ -55,6 +55,30 @@ public class ToolTests
     }
 
     [Fact]
+    public void EntityTestSceneRemovesAUnitKilledWhileItDeploys()
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-deploying");
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        // An explosive drone blows up at a turret as it lands, killing a rifleman beside it that is still deploying.
+        host.Select("Entity", "ud_2_05");
+        host.Type("PosY", "-1");
+        host.Click("Spawn");
+        host.Wait(1.5f);
+        host.Select("Entity", "ud_1_01");
+        host.Select("Player", "Player2");
+        host.Type("PosX", "1");
+        host.Type("PosY", "0");
+        host.Click("Spawn");
+        Entity rifleman = EntityIntegrationTest.Instance.TestedEntity;
+        host.Select("Entity", "ud_4_01");
+        host.Type("PosX", "0");
+        host.Click("Spawn");
+        host.Wait(0.5f);
+        Assert.True(rifleman == null);
+    }
+
+    [Fact]
     public void EntityTestSceneSpawnsATestDummyWithItsOwnConfigAndRefusesAnUnknownId()
     {
         GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-dummy");
