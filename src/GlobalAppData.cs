@@ -547,7 +547,7 @@ public class GlobalAppData : MonoBehaviour
 
 	/// <summary>
 	/// xpBase is inclusive and xpNext exclusive. With ranges [0,100) and [100,250), xp 100 picks
-	/// the second. Returns null when xp falls in no range.
+	/// the second. xp past the last range keeps the last level.
 	/// </summary>
 	public playerLevelConfig GetPlayerLevelInfo( )
 	{
@@ -556,7 +556,7 @@ public class GlobalAppData : MonoBehaviour
 		playerLevelConfig config = null;
 		foreach (playerLevelConfig c in playerLevelConfigs)
 		{
-			if( xp >= c.xpBase && xp < c.xpNext )
+			if( xp >= c.xpBase && (xp < c.xpNext || c == playerLevelConfigs[playerLevelConfigs.Count - 1]) )
 			{
 				config = c;
 				break;

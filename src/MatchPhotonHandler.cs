@@ -86,7 +86,6 @@ public class MatchPhotonHandler : PunBehaviour  {
 		// Sync the player level and commander settings
 		if (GameManager.IsMultiplayer)
 		{
-			// GetPlayerLevelInfo returns null when xp is outside every configured range.
 			photonView.RPC("RPCSyncPlayerLevel", PhotonTargets.All, GameManager.Instance.PlayerFaction, GlobalAppData.instance.GetPlayerLevelInfo().playerLevel);
 			int handIndex = GlobalAppData.instance.playerProfile.currentHand;
 			photonView.RPC("RPCSyncPlayerHeroId", PhotonTargets.All, GameManager.Instance.PlayerFaction, GlobalAppData.instance.playerProfile.hands[handIndex].generalID);

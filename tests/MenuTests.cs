@@ -104,10 +104,12 @@ public class MenuTests
         Assert.Contains("Arena: Arena 1", host.Show());
         Assert.Equal(1, (int)Player(State())["profile"]["arenaLevel"]);
 
-        // Enough trophies to pass the last arena's threshold: the last arena it stays.
-        Edit(s => Player(s)["profile"]["trophies"] = 1000000);
+        // Enough trophies to pass the last arena's threshold, and xp past the last level's: the last of each it stays.
+        Edit(s => { Player(s)["profile"]["trophies"] = 1000000; Player(s)["profile"]["xp"] = 1000000; });
         host = Restart();
-        Assert.Contains("Arena: Arena 3", host.Show());
+        view = host.Show();
+        Assert.Contains("Arena: Arena 3", view);
+        Assert.Contains("PlayerLevel: 10", view);
     }
 
     [Fact]

@@ -91,7 +91,7 @@ namespace GameSparks.Backend {
                     if (kind != "battle_box") {
                         return EventAnswer.Refused("idBox", "INVALID");
                     }
-                    if ((int)boxes["battleBoxGauge"] < BattleGauge || !Take(boxes, "battleBoxTimer", count, DataTables.Global("battleBoxCooldownTime") / count * 60)) {
+                    if ((int)boxes["battleBoxGauge"] < BattleGauge || !Take(boxes, "battleBoxTimer", count, DataTables.Global("battleBoxCooldownTime") * 60 / count)) {
                         return EventAnswer.Refused("slotType", "NOT_READY");
                     }
                     boxes["battleBoxGauge"] = (int)boxes["battleBoxGauge"] - BattleGauge;
