@@ -60,4 +60,9 @@ public class Triggerable2DColliderRelay : MonoBehaviour
         OnCollided2D(collision.collider);
     }
 
+    private void OnDestroy()
+    {
+        EntitiesInRange.ForEach(entity => entity.Model.OnDestroyed -= RemoveEntityFromList);
+    }
+
 }
