@@ -57,6 +57,21 @@ public class MenuTests
 
     private static ProfileData Profile => GlobalAppData.instance.playerProfile;
 
+    private static int Owned(string cardId) => Profile.cardCollection.ContainsKey(cardId) ? Profile.cardCollection[cardId].owned : 0;
+
+    // Opens the store and buys its cheapest card, as the player does; owned is the count before.
+    private static StoreCardData BuyCheapestCard(GameHost host, out int owned)
+    {
+        host.Click("StoreTab");
+        host.Wait(1);
+        StoreCardData offer = null;
+        GlobalAppData.instance.RequestStoreData((ok, data) => offer = data.cards.OrderBy(c => c.cost).First());
+        owned = Owned(offer.id);
+        Assert.True(host.Click(offer.id));
+        host.Wait(1.5f);
+        return offer;
+    }
+
     [Fact]
     public void MenuStartShowsHeaderMovesBetweenScreensAndSendsHeartbeats()
     {
@@ -281,15 +296,9 @@ public class MenuTests
         Assert.Equal(new[] { 1, 2, 500, 0 }, new[] { card.level, card.owned, Profile.softCurrency, Profile.xp });
         host.Click("CloseUpgrade");
 
-        host.Click("StoreTab");
-        host.Wait(1);
-        StoreCardData offer = null;
-        GlobalAppData.instance.RequestStoreData((ok, data) => offer = data.cards.OrderBy(c => c.cost).First());
-        int owned = Profile.cardCollection.ContainsKey(offer.id) ? Profile.cardCollection[offer.id].owned : 0;
-        Assert.True(host.Click(offer.id));
-        host.Wait(1.5f);
+        StoreCardData offer = BuyCheapestCard(host, out int owned);
         Assert.Equal(500, Profile.softCurrency);
-        Assert.Equal(owned, Profile.cardCollection.ContainsKey(offer.id) ? Profile.cardCollection[offer.id].owned : 0);
+        Assert.Equal(owned, Owned(offer.id));
     }
 
     [Fact]
@@ -316,13 +325,7 @@ public class MenuTests
     public void StoreSellsCardsAndCratesForWhatThePlayerCanPay()
     {
         GameHost host = NewPlayerInMenu();
-        host.Click("StoreTab");
-        host.Wait(1);
-        StoreCardData offer = null;
-        GlobalAppData.instance.RequestStoreData((ok, data) => offer = data.cards.OrderBy(c => c.cost).First());
-        int owned = Profile.cardCollection.ContainsKey(offer.id) ? Profile.cardCollection[offer.id].owned : 0;
-        Assert.True(host.Click(offer.id));
-        host.Wait(1.5f);
+        StoreCardData offer = BuyCheapestCard(host, out int owned);
         Assert.Equal(500 - offer.cost, (int)Player(State())["profile"]["softCurrency"]);
         Assert.Equal(owned + 1, Profile.cardCollection[offer.id].owned);
         Assert.Contains("Coins: " + (500 - offer.cost), host.Show());

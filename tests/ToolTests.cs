@@ -8,12 +8,19 @@ using Xunit;
 // Jobs 21 to 23: the entity test scene, the data-table upload, the data version file.
 public class ToolTests
 {
+    // A new device past the splash screen opens the entity test scene, as the editor does.
+    private static GameHost OpenEntityTestScene(string deviceId)
+    {
+        GameHost host = TestGame.Start(TestGame.NewStateFolder(), deviceId);
+        host.Wait(3);
+        host.Execute("scene " + ToolScenes.EntityTest);
+        return host;
+    }
+
     [Fact]
     public void EntityTestSceneSpawnsADataUnitSwitchesItsMovingOffAndOnDestroysItAndDataUnitsFight()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test");
-        host.Wait(3);
-        host.Execute("scene " + ToolScenes.EntityTest);
+        GameHost host = OpenEntityTestScene("entity-test");
         Assert.True(host.Select("Entity", "ud_1_01"));
         host.Select("Player", "Player2");
         host.Type("PosY", "-8");
@@ -57,9 +64,7 @@ public class ToolTests
     [Fact]
     public void EntityTestSceneRemovesAUnitKilledWhileItDeploys()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-deploying");
-        host.Wait(3);
-        host.Execute("scene " + ToolScenes.EntityTest);
+        GameHost host = OpenEntityTestScene("entity-test-deploying");
         // An explosive drone blows up at a turret as it lands, killing a rifleman beside it that is still deploying.
         host.Select("Entity", "ud_2_05");
         host.Type("PosY", "-1");
@@ -81,9 +86,7 @@ public class ToolTests
     [Fact]
     public void EntityTestSceneSpawnsATestDummyWithItsOwnConfigAndRefusesAnUnknownId()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-dummy");
-        host.Wait(3);
-        host.Execute("scene " + ToolScenes.EntityTest);
+        GameHost host = OpenEntityTestScene("entity-test-dummy");
 
         Assert.Throws<ArgumentException>(() => EntityIntegrationTest.Instance.SpawnUnit("NoSuchUnit", PlayerSlot.Player1, Vector3.zero));
         host.Frame();
@@ -102,9 +105,7 @@ public class ToolTests
     [Fact]
     public void EntityTestSceneDeploysAPlayerStatModBuildingAndTurnsTheSecondPlayersStrike()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-spell");
-        host.Wait(3);
-        host.Execute("scene " + ToolScenes.EntityTest);
+        GameHost host = OpenEntityTestScene("entity-test-spell");
         TextWriter stderr = Console.Error;
         StringWriter log = new StringWriter();
         Console.SetError(log);
@@ -127,9 +128,7 @@ public class ToolTests
     [Fact]
     public void EntityTestSceneUnitLetsGoOfAnEnemyThatLeavesItsAggroRange()
     {
-        GameHost host = TestGame.Start(TestGame.NewStateFolder(), "entity-test-aggro");
-        host.Wait(3);
-        host.Execute("scene " + ToolScenes.EntityTest);
+        GameHost host = OpenEntityTestScene("entity-test-aggro");
         // A light tank held beside the lane, out of its gun's reach, sees an unarmed commando tank walk up the lane.
         host.Select("Entity", "ud_2_01");
         host.Select("Player", "Player1");
