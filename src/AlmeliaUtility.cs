@@ -14,11 +14,11 @@ public class AlmeliaUtility
 	public static int ConvertToInt(string strID)
 	{
 		int iEntityID = 0;
-        string[] lst = System.Text.RegularExpressions.Regex.Split(strID, "[a-zA-Z_]");
-        string res = string.Join(string.Empty, lst);
+        string[] parts = System.Text.RegularExpressions.Regex.Split(strID, "[a-zA-Z_]");
+        string digits = string.Join(string.Empty, parts);
         try
         {
-            iEntityID = System.Convert.ToInt32(res);
+            iEntityID = System.Convert.ToInt32(digits);
         }
         catch (System.Exception)
         {
@@ -117,10 +117,10 @@ public class AlmeliaUtility
         Dictionary<string, object> jsonDictionary = jsonObject as Dictionary<string, object>;
         int version = System.Convert.ToInt32(jsonDictionary["version"]);
         jsonDictionary["version"] = version + 1;
-        string jsonString1 = Zaltavik.Json.Serialize(jsonDictionary);
+        string newJsonString = Zaltavik.Json.Serialize(jsonDictionary);
 
         // ASCII encoding replaces any non-ASCII characters from the serialized JSON with '?'.
-        byte[] newData = System.Text.Encoding.ASCII.GetBytes(jsonString1);
+        byte[] newData = System.Text.Encoding.ASCII.GetBytes(newJsonString);
 
         // Create truncates, so no old bytes remain after a shorter new JSON.
         fs = fileInfo.Create();

@@ -131,7 +131,7 @@ public class ArtilleryBehaviourTree : IBehaviourTree
 			}
 			else
 			{
-				bool flag = false;
+				bool waitIsOver = false;
 				// The first tick only starts the watch, so the move can begin at the earliest on a
 				// later tick.
 				if (!WaitBeforeMoveWatch.Running)
@@ -141,9 +141,9 @@ public class ArtilleryBehaviourTree : IBehaviourTree
 				else
 				{
 					WaitBeforeMoveWatch.UpdateTime();
-					flag = WaitBeforeMoveWatch.TimeIsUp;
+					waitIsOver = WaitBeforeMoveWatch.TimeIsUp;
 				}
-				if (flag && Entity.Model.CurrentActionState != EntityActionState.StartMoving)
+				if (waitIsOver && Entity.Model.CurrentActionState != EntityActionState.StartMoving)
 				{
 					Entity.Model.CurrentActionState = EntityActionState.StartMoving;
 					// Stopping the watch lets the next pause in movement start a fresh wait.

@@ -136,7 +136,7 @@ public class AttackHandler : MonoBehaviour
 		}
 	}
 
-	void HandleTargetChanged(Entity obj)
+	void HandleTargetChanged(Entity newTarget)
 	{
 		if (IsContinuousAttack && laserProjectile != null)
 		{

@@ -583,12 +583,12 @@ public class BackendManager : MonoBehaviour {
         data1.description = "Collect 20 cards";
         data1.level = 2;
 
-        List<AchievementData> List = new List<AchievementData>();
+        List<AchievementData> achievements = new List<AchievementData>();
 
-        List.Add(data0);
-        List.Add(data1);
+        achievements.Add(data0);
+        achievements.Add(data1);
 
         if (callback != null)
-            callback(List);
+            callback(achievements);
     }
 }

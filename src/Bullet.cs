@@ -19,7 +19,7 @@ public class Bullet : ProjectileBase
         }
     }
 
-    void HandleTargetDestroyed(Entity obj)
+    void HandleTargetDestroyed(Entity destroyedEntity)
     {
         // Unsubscribe first so the handler runs only once.
         TargetEntity.Model.OnDestroyed -= HandleTargetDestroyed;

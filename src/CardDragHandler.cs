@@ -71,25 +71,25 @@ public class CardDragHandler : MonoBehaviour
 		if (!(TargetCardObj == null))
 		{
 			// Falloff is the drag distance, in canvas units, at which the card reaches scale zero.
-			float num = CardDragScaleFalloff;
+			float falloff = CardDragScaleFalloff;
 			if (DragDistanceType == DragDistanceType.Short)
 			{
 				// The garage screen halves the distance, so a card there vanishes after 87.5 units
 				// instead of 175.
-				num /= 2f;
+				falloff /= 2f;
 			}
-			Vector3 b = Camera.main.ScreenToViewportPoint(mousePos);
+			Vector3 viewportPos = Camera.main.ScreenToViewportPoint(mousePos);
 			float scaleFactor = IngameUI.Instance.Canvas.scaleFactor;
 			// Dividing by the canvas scale factor turns screen pixels into canvas units, so the
 			// card stays under the pointer at any resolution.
-			Vector3 vector = (mousePos - StartDragMousePos) / scaleFactor;
-			TargetCardRectTransform.anchoredPosition = DraggedObjStartingPos + new Vector2(vector.x, vector.y);
+			Vector3 dragDelta = (mousePos - StartDragMousePos) / scaleFactor;
+			TargetCardRectTransform.anchoredPosition = DraggedObjStartingPos + new Vector2(dragDelta.x, dragDelta.y);
 			// Example: a 70-unit drag with falloff 175 gives a scale of 1 - 70/175 = 0.6. Any drag
 			// of 175 units or more clamps to 0.
-			float d = Mathf.Clamp01(1f - vector.magnitude / num);
-			TargetCardRectTransform.localScale = new Vector3(d, d, d);
+			float scale = Mathf.Clamp01(1f - dragDelta.magnitude / falloff);
+			TargetCardRectTransform.localScale = new Vector3(scale, scale, scale);
 			// The card counts as having left the deck only once it has shrunk fully to zero.
-			DraggedCardLeftDeck = (d == 0f);
+			DraggedCardLeftDeck = (scale == 0f);
 		}
 	}
 

@@ -66,10 +66,10 @@ public class CardInfoPopupHandler : MonoBehaviour
 			{
 				':'
 			};
-			string[] array2 = unit.attacks.Split(separator);
-			for (int j = 0; j < array2.Length; j++)
+			string[] weaponIds = unit.attacks.Split(separator);
+			for (int j = 0; j < weaponIds.Length; j++)
 			{
-				attackData attackData = GlobalAppData.instance.weaponsDictionary[array2[j]];
+				attackData attackData = GlobalAppData.instance.weaponsDictionary[weaponIds[j]];
 				damageData damageData = GlobalAppData.instance.projectilesDictionary[attackData.damageDataID];
 				weaponDisplayElements[j].gameObject.SetActive(true);
 				weaponDisplayElements[j].Initialise(damageData, attackData);

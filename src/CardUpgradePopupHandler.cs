@@ -43,20 +43,20 @@ public class CardUpgradePopupHandler : MonoBehaviour
 	private UpgradePopupStatDisplay damageRadiusStat;
 
 	/// <summary>
-	/// Runs after an upgrade, so the collection already holds the new level. num is the level
+	/// Runs after an upgrade, so the collection already holds the new level. previousLevel is the level
 	/// before it, used to show before and after values.
 	/// </summary>
 	public void Initialise(unitData unit)
 	{
 		int level = GlobalAppData.instance.playerProfile.cardCollection[unit.uniqueID].level;
-		int num = level - 1;
-		UpgradeInformation upgradeInfo = GlobalAppData.instance.GetUpgradeInfo(unit.uniqueID, num);
+		int previousLevel = level - 1;
+		UpgradeInformation upgradeInfo = GlobalAppData.instance.GetUpgradeInfo(unit.uniqueID, previousLevel);
 		levelDisplay.Initialise(level, upgradeInfo.upgInfo.cardCost, null);
 		unitName.text = unit.name;
 		unitCard.Initialise(unit);
 		int totalMaxHealthForLocalPlayer = unit.TotalMaxHealthForLocalPlayer;
 		// Health at the previous level is compared with the local player's current total.
-		int health = unit.TotalMaxHealth(num);
+		int health = unit.TotalMaxHealth(previousLevel);
 		healthStat.Initialise("MAX HEALTH", health, totalMaxHealthForLocalPlayer);
 		// Stats that don't change with level are passed identical before and after values.
 		deployStat.Initialise("DEPLOY TIME", unit.deployTime, unit.deployTime);
@@ -68,15 +68,15 @@ public class CardUpgradePopupHandler : MonoBehaviour
 			{
 				':'
 			};
-			string[] array = unit.attacks.Split(separator);
+			string[] attackIds = unit.attacks.Split(separator);
 			// Only the first listed attack is shown.
-			attackData attackData = GlobalAppData.instance.weaponsDictionary[array[0]];
+			attackData attackData = GlobalAppData.instance.weaponsDictionary[attackIds[0]];
 			damageData damageData = GlobalAppData.instance.projectilesDictionary[attackData.damageDataID];
 			weaponStatHeader.SetActive(true);
 			rangeStat.Initialise("RANGE", attackData.range, attackData.range);
 			rateStat.Initialise("FIRE RATE", attackData.attackSpeed, attackData.attackSpeed);
-			damageStat.Initialise("DAMAGE", damageData.TotalDamage(num), damageData.TotalDamageForLocalPlayer);
-			towerDamageStat.Initialise("TOWER DAMAGE", damageData.TotalTowerDamage(num), damageData.TotalTowerDamageForLocalPlayer);
+			damageStat.Initialise("DAMAGE", damageData.TotalDamage(previousLevel), damageData.TotalDamageForLocalPlayer);
+			towerDamageStat.Initialise("TOWER DAMAGE", damageData.TotalTowerDamage(previousLevel), damageData.TotalTowerDamageForLocalPlayer);
 			damageRadiusStat.Initialise("DAMAGE RADIUS", damageData.areaDamageRadius, damageData.areaDamageRadius);
 		}
 		else

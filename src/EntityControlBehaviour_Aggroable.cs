@@ -185,7 +185,7 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
     private bool ColliderRaycastCheckWithLayer(Vector3 start, Vector3 target, string layerName)
     {
         // NameToLayer returns a layer index, compared with gameObject.layer below, not a bitmask.
-        int layerMask = LayerMask.NameToLayer(layerName);
+        int layerIndex = LayerMask.NameToLayer(layerName);
         RaycastHit2D[] hits;
 
         Vector2 ray = target - start;
@@ -197,7 +197,7 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
 
         foreach (RaycastHit2D hit in hits)
         {
-            if (hit.collider.gameObject.layer == layerMask)
+            if (hit.collider.gameObject.layer == layerIndex)
             {
                 return true;
             }

@@ -151,9 +151,9 @@ public class EntityControlBehaviour_Attacking : EntityBehaviourBase<EntityContro
 
     protected override void HandleEntityDeployed()
     {
-        List<AttackHandler> specialAttacks = Model.AttackHandlers.FindAll(x => x.WeaponType == WeaponType.Secondary);
+        List<AttackHandler> secondaryAttacks = Model.AttackHandlers.FindAll(x => x.WeaponType == WeaponType.Secondary);
 
-        foreach (AttackHandler attackHandler in specialAttacks)
+        foreach (AttackHandler attackHandler in secondaryAttacks)
         {
 			attackHandler.AttackingAllowed = true;
         }
