@@ -452,7 +452,7 @@ public class AttackHandler : MonoBehaviour
 	{
 		GameObject prefab = AttackPrefabs[currentProctileNumber];
 		Vector3 spawnPos = AttackSpawnPositions[currentProctileNumber].position;
-		GameObject projectileObject = Instantiate(prefab, spawnPos, Quaternion.identity) as GameObject;
+		GameObject projectileObject = Instantiate(prefab, spawnPos, Quaternion.identity);
 		ProjectileBase projectileBase = projectileObject.GetComponent<ProjectileBase>();
 		if (projectileBase != null)
 		{

@@ -132,7 +132,7 @@ public class CardHandler : MonoBehaviour
 		{
 			// Example: 1 energy toward a cost of 4 leaves the overlay 0.75 full. At or above the
 			// cost it is empty.
-			float fill = 1f - energy / (float)unit.cost;
+			float fill = 1f - energy / unit.cost;
 			fill = Mathf.Clamp(fill, 0f, 1f);
 			cooldownOverlay.fillAmount = fill;
 		}

@@ -35,7 +35,7 @@ public class CardUpgradeDisplay : MonoBehaviour
 				// Example: 7 owned against a cost of 10 shows "7 / 10" and a fill of 0.7. Having
 				// more than the cost clamps the fill to 1.
 				upgradeTF.text = upgradeInfo.cardInfo.owned.ToString() + " / " + upgradeCostData.cardCost.ToString();
-				fillbarGraphic.fillAmount = Mathf.Clamp01((float)upgradeInfo.cardInfo.owned / (float)upgradeCostData.cardCost);
+				fillbarGraphic.fillAmount = Mathf.Clamp01((float)upgradeInfo.cardInfo.owned / upgradeCostData.cardCost);
 				upgradeIcon.gameObject.SetActive(upgradeInfo.cardInfo.owned >= upgradeCostData.cardCost);
 			}
 			else

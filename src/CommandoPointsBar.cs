@@ -83,14 +83,14 @@ public class CommandoPointsBar : FillBar
 		{
 			if (Splits.Count - 1 < i)
 			{
-				Splits.Add(UnityEngine.Object.Instantiate(Splits[0], Splits[0].transform.parent) as RectTransform);
+				Splits.Add(UnityEngine.Object.Instantiate(Splits[0], Splits[0].transform.parent));
 			}
 			if (!Splits[i].gameObject.active)
 			{
 				Splits[i].gameObject.SetActive(true);
 			}
-			Splits[i].anchorMin = new Vector2((i + 1) * 1f / (float)amount, 0f);
-			Splits[i].anchorMax = new Vector2((i + 1) * 1f / (float)amount, 1f);
+			Splits[i].anchorMin = new Vector2((i + 1) * 1f / amount, 0f);
+			Splits[i].anchorMax = new Vector2((i + 1) * 1f / amount, 1f);
 		}
 		// On a drop from 5 to 3, Splits[2] and Splits[3] are hidden.
 		if (amount < previousHealthAmount)

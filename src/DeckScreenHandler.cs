@@ -134,7 +134,7 @@ public class DeckScreenHandler : ScreenHandlerBase
         }
 
         // Example: costs 3, 4 and 5 plus one empty slot give 12 / 3, shown as "4.0".
-        float averageCost = totalCards > 0 ? totalCost / (float)totalCards : 0f;
+        float averageCost = totalCards > 0 ? totalCost / totalCards : 0f;
         averageCostTF.text = averageCost.ToString("0.0");
     }
 
