@@ -29,8 +29,7 @@ public class AlmeliaUtility
 
     public static string ConvertToLangID(int iLocalisationID)
     {
-        string strLangID = "EN";
-        return strLangID;
+        return "EN";
     }
 
 	public static int ConvertUIDToCRC32(string strUID)

@@ -53,8 +53,7 @@ public class CardInfoPopupHandler : MonoBehaviour
 		unitDescriptionTF.text = unit.desc;
 		selectionButton.gameObject.SetActive(bSelectable);
 		coreUnitStatDisplayHandler.Initialise(unit);
-		WeaponDisplayElement[] array = weaponDisplayElements;
-		foreach (WeaponDisplayElement weaponDisplayElement in array)
+		foreach (WeaponDisplayElement weaponDisplayElement in weaponDisplayElements)
 		{
 			weaponDisplayElement.gameObject.SetActive(false);
 		}
@@ -127,8 +126,7 @@ public class CardInfoPopupHandler : MonoBehaviour
 			}
 			// Closes the popup straight away. The upgrade popup appears in the callback once the
 			// upgrade has succeeded.
-			Action<bool, unitData> callback = OnUpgradeComplete;
-			GlobalAppData.instance.RequestUpgrade(unit.uniqueID, callback);
+			GlobalAppData.instance.RequestUpgrade(unit.uniqueID, OnUpgradeComplete);
 			OnButtonPressed("close");
 			break;
 		}

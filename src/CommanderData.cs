@@ -31,14 +31,12 @@ public class CommanderData : IUniqueId
     {
         // The split uses ':' even though the field's own comment shows '.' and '#' as separators;
         // the stored string must use colons to yield more than one entry.
-        List<float> newList = DeserializationHelper.GetParsedFloatList(heroEnergyCharges, ':');
-        return newList;
+        return DeserializationHelper.GetParsedFloatList(heroEnergyCharges, ':');
     }
 
     public List<string> GetAllHeroUnitIds()
     {
         // Also splits on ':', so stage entries must be colon-separated in the data.
-        List<string> newList = DeserializationHelper.GetStringList(heroUnitIdsPerStage, ':');
-        return newList;
+        return DeserializationHelper.GetStringList(heroUnitIdsPerStage, ':');
     }
 }

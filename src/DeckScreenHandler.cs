@@ -151,9 +151,7 @@ public class DeckScreenHandler : ScreenHandlerBase
             }
         }
 
-        List<unitData> playerCardData = GlobalAppData.instance.units;
-
-        foreach (unitData data in playerCardData)
+        foreach (unitData data in GlobalAppData.instance.units)
         {
             if (GlobalAppData.instance.playerProfile.hands[GlobalAppData.instance.activeDeckIndex].unitIDs.Contains(data.uniqueID))
             {

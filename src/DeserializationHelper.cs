@@ -9,8 +9,7 @@ public class DeserializationHelper
     /// </summary>
     public static List<string> GetStringList(string originalString, char separatorSymbol)
     {
-        string[] strinarray = originalString.Split(separatorSymbol);
-        return new List<string>(strinarray);
+        return new List<string>(originalString.Split(separatorSymbol));
     }
 
     public static List<float> GetParsedFloatList(string originalString, char separatorSymbol)
