@@ -60,7 +60,7 @@ public class DeployTimer : MonoBehaviour
     {
         // Fill is 1 minus remaining over total; for example, 3 of 4 seconds left gives 0.25.
         FP currentRatio = currentDeployTime / TotalDeployTime;
-        FillSprite.fillAmount = ((FP)1 - currentRatio).AsFloat();
+        FillSprite.fillAmount = (FP.One - currentRatio).AsFloat();
     }
 
     public void UpdatePosition(Entity entity)
