@@ -15,7 +15,7 @@ public class CommandoPointsBar : FillBar
 	[SerializeField]
 	private List<RectTransform> Splits;
 
-	private float previousHealthAmount;
+	private float previousMaxEnergy;
 
 	[SerializeField]
 	private Text commandoPointTF;
@@ -46,7 +46,7 @@ public class CommandoPointsBar : FillBar
 		base.MaxValue = PlayerToRepresent.MaxEnergyPoints;
 		// Seeding with the maximum lets the first drop in maximum energy hide the markers that are
 		// no longer needed.
-		previousHealthAmount = base.MaxValue;
+		previousMaxEnergy = base.MaxValue;
 		PlayerToRepresent.OnMaxEnergyChanged += maxEnergieChanged;
 	}
 
@@ -93,13 +93,13 @@ public class CommandoPointsBar : FillBar
 			Splits[i].anchorMax = new Vector2((i + 1) * 1f / amount, 1f);
 		}
 		// On a drop from 5 to 3, Splits[2] and Splits[3] are hidden.
-		if (amount < previousHealthAmount)
+		if (amount < previousMaxEnergy)
 		{
-			for (int j = amount; j < previousHealthAmount; j++)
+			for (int j = amount; j < previousMaxEnergy; j++)
 			{
 				Splits[j - 1].gameObject.SetActive(false);
 			}
 		}
-		previousHealthAmount = amount;
+		previousMaxEnergy = amount;
 	}
 }
