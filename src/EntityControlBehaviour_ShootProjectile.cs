@@ -256,8 +256,8 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
 
     private Transform GetRandomTransFromList(List<Transform> possibleTransforms)
     {
-        int RandomIndex = Random.Range(0, possibleTransforms.Count);
-        return possibleTransforms[RandomIndex];
+        int randomIndex = Random.Range(0, possibleTransforms.Count);
+        return possibleTransforms[randomIndex];
     }
 
     //send projectile the the given information and handle hit

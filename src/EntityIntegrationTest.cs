@@ -137,7 +137,7 @@ public class EntityIntegrationTest : MonoBehaviour {
   }
 
   private EntityConfig GetDummyConfigForUnit(string id) {
-    EntityConfig ret = null;
+    EntityConfig config = null;
     AttackConfig attackConfig = new AttackConfig();
     switch (id) {
       case "TestTank": {
@@ -149,7 +149,7 @@ public class EntityIntegrationTest : MonoBehaviour {
           TurretRotationSpeed = 50,
           AttackTargetTypes = UnitType.Ground | UnitType.Building
         };
-        ret = new EntityConfig() {
+        config = new EntityConfig() {
           CPCost = 2,
           Level = 1,
           Count = 1,
@@ -175,7 +175,7 @@ public class EntityIntegrationTest : MonoBehaviour {
           DamageDefinition = new DamageDefinition() { DamageValue = 5, AreaDamageRadius = 0 },
           AttackTargetTypes = UnitType.Ground
         };
-        ret = new EntityConfig() {
+        config = new EntityConfig() {
           CPCost = 2,
           Level = 1,
           Count = 1,
@@ -193,7 +193,7 @@ public class EntityIntegrationTest : MonoBehaviour {
       }
       case "TestFlying": {
         // TestFlying has no weapons, so its WeaponConfigs is null.
-        ret = new EntityConfig() {
+        config = new EntityConfig() {
           CPCost = 2,
           Level = 1,
           Count = 1,
@@ -214,6 +214,6 @@ public class EntityIntegrationTest : MonoBehaviour {
         throw new System.Exception("Couldn't find ID: " + id);
       }
     }
-    return ret;
+    return config;
   }
 }

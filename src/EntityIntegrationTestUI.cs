@@ -43,7 +43,7 @@ public class EntityIntegrationTestUI : MonoBehaviour
     /// Fills the entity dropdown only after PrepareGameData reports back, because
     /// GlobalAppData.units is read here. The success flag is ignored.
     /// </summary>
-    private void OnDataReady(bool obj)
+    private void OnDataReady(bool success)
     {
         List<string> unitIdList = new List<string>();
 
@@ -60,10 +60,10 @@ public class EntityIntegrationTestUI : MonoBehaviour
         OnSpawnUnitClicked();
         // Parsing the caption text means the dropdown labels must match unit IDs and PlayerSlot
         // names exactly. An unmatched slot caption makes Enum.Parse throw.
-        string textId = DropDownEntity.captionText.text;
+        string unitId = DropDownEntity.captionText.text;
 
         string playerCaption = DropDownPlayerToSpawnFor.captionText.text;
-        var enumValue = (PlayerSlot)Enum.Parse(typeof(PlayerSlot), playerCaption);
+        var playerSlot = (PlayerSlot)Enum.Parse(typeof(PlayerSlot), playerCaption);
 
         // int.Parse throws on empty or non-numeric input, so all three fields must hold whole
         // numbers before clicking.
@@ -72,7 +72,7 @@ public class EntityIntegrationTestUI : MonoBehaviour
         int z = int.Parse(PosZ.text);
         var pos = new Vector3(x, y, z);
 
-        EntityIntegrationTest.Instance.SpawnUnit(textId, enumValue, pos);
+        EntityIntegrationTest.Instance.SpawnUnit(unitId, playerSlot, pos);
     }
 
     public void HandleDestroyUnitClicked()
@@ -82,13 +82,13 @@ public class EntityIntegrationTestUI : MonoBehaviour
 
     public void HandleActivateBehaviourClicked()
     {
-        string textId = DropDowmBehaviour.captionText.text;
-        EntityIntegrationTest.Instance.SetBehaviourActivation(textId, true);
+        string behaviourName = DropDowmBehaviour.captionText.text;
+        EntityIntegrationTest.Instance.SetBehaviourActivation(behaviourName, true);
     }
 
     public void HandleDeactivateBehaviourClicked()
     {
-        string textId = DropDowmBehaviour.captionText.text;
-        EntityIntegrationTest.Instance.SetBehaviourActivation(textId, false);
+        string behaviourName = DropDowmBehaviour.captionText.text;
+        EntityIntegrationTest.Instance.SetBehaviourActivation(behaviourName, false);
     }
 }

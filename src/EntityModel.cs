@@ -131,7 +131,7 @@ public class EntityModel : MonoBehaviour {
     public event Action<Damage> OnDoTTicked = damage => { };
     public event Action OnDeployFinished = () => { };
     public event Action<FP> OnDeployTimeChanged = newTime => { };
-    public event Action<string, float> OnStatModSystemTick = (newUnitID, newTime) => { };
+    public event Action<string, float> OnStatModSystemTick = (statName, statValue) => { };
 	public event Action OnDeathDamage = () => { };
     public event Action<AttackHandler, float> OnWeaponAngleChanged = (handler, angle) => { };
     public event Action<AttackHandler> OnShooting = attackHandler => { };

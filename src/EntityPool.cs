@@ -36,7 +36,7 @@ public class EntityPool : MonoBehaviour {
 
         if(type == EntityTypes.Projectiles)
 		{
-			ProjectileBase tmpuEnt = null;
+			ProjectileBase projectile = null;
 
 			tmpEntity = entityInContainer(entityPrefab, bulletPool);
 
@@ -44,11 +44,11 @@ public class EntityPool : MonoBehaviour {
 			{
 				// Removed from the pool before reuse so the same object is never handed out twice.
 				bulletPool.Remove(tmpEntity);
-				tmpuEnt = tmpEntity.GetComponent<ProjectileBase>();
-                tmpuEnt.OnDestroy += AddEntityToContainer;
+				projectile = tmpEntity.GetComponent<ProjectileBase>();
+                projectile.OnDestroy += AddEntityToContainer;
                 tmpEntity.SetActive(true);
                 tmpEntity.transform.parent = null;
-                tmpuEnt.enabled = true;
+                projectile.enabled = true;
                 tmpEntity.GetComponent<Collider>().enabled = true;
                 return tmpEntity;
 			}
@@ -57,11 +57,11 @@ public class EntityPool : MonoBehaviour {
                 tmpEntity = Instantiate(entityPrefab);
                 tmpEntity.name = entityPrefab.name;
 
-                tmpuEnt = tmpEntity.GetComponent<ProjectileBase>();
+                projectile = tmpEntity.GetComponent<ProjectileBase>();
 
-                if (tmpuEnt != null)
+                if (projectile != null)
                 {
-                    tmpuEnt.OnDestroy += AddEntityToContainer;
+                    projectile.OnDestroy += AddEntityToContainer;
                 }
                 else
                 {

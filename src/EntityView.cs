@@ -97,11 +97,11 @@ public class EntityView : ModularBehaviour<EntityView> {
         float shortestDistance = Mathf.Infinity;
 
         for (int i = 0; i < playerDropZones.Count; i ++) {
-            DropZone tmpDropZone = playerDropZones[i];
+            DropZone dropZone = playerDropZones[i];
 
-            Vector3 point = tmpDropZone.Collider.bounds.ClosestPoint(pos);
+            Vector3 point = dropZone.Collider.bounds.ClosestPoint(pos);
 
-            if (tmpDropZone.Collider.bounds.Contains(pos)) {
+            if (dropZone.Collider.bounds.Contains(pos)) {
                 point = pos;
             }
 
@@ -159,14 +159,14 @@ public class EntityView : ModularBehaviour<EntityView> {
 			return;
 		}
 
-		GameObject newDeathEffectGO = Instantiate(toUse.Prefab);
+		GameObject newEffectGO = Instantiate(toUse.Prefab);
 		// Unparented, so the effect outlives the entity.
-		newDeathEffectGO.transform.parent = null;
-		newDeathEffectGO.transform.position = pos;
+		newEffectGO.transform.parent = null;
+		newEffectGO.transform.position = pos;
 
 		if (toUse.OrientateWithBody) {
 			// The entity rotation is applied on top of the prefab's own rotation.
-			newDeathEffectGO.transform.rotation *= Model.OwnEntity.transform.rotation;
+			newEffectGO.transform.rotation *= Model.OwnEntity.transform.rotation;
 		}
     }
 
