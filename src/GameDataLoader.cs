@@ -118,11 +118,11 @@ public class GameDataLoader : MonoBehaviour {
             if (dict.Any(x => x.Key.Equals(property.Name, StringComparison.InvariantCultureIgnoreCase)))
             {
                 KeyValuePair<string, object> item = dict.First(x => x.Key.Equals(property.Name, StringComparison.InvariantCultureIgnoreCase));
-                Type tPropery = obj.GetType().GetProperty(property.Name).PropertyType;
-                Type newT = Nullable.GetUnderlyingType(tPropery) ?? tPropery;
+                Type propertyType = obj.GetType().GetProperty(property.Name).PropertyType;
+                Type targetType = Nullable.GetUnderlyingType(propertyType) ?? propertyType;
                 // Generic property types, nullable ones included, take the raw value with no
                 // conversion, so it must already be assignable to the property.
-                if (tPropery.IsGenericType)
+                if (propertyType.IsGenericType)
                 {
                     obj.GetType().GetProperty(property.Name).SetValue(obj, item.Value, null);
                 }
@@ -131,7 +131,7 @@ public class GameDataLoader : MonoBehaviour {
                     // Other types go through Convert.ChangeType, so a whole number parsed as a
                     // long can fill an int property; a value that isn't convertible or doesn't fit
                     // throws.
-                    object safeValue = (item.Value == null) ? null : Convert.ChangeType(item.Value, newT);
+                    object safeValue = (item.Value == null) ? null : Convert.ChangeType(item.Value, targetType);
                     obj.GetType().GetProperty(property.Name).SetValue(obj, safeValue, null);
                 }
             }
@@ -153,18 +153,18 @@ public class GameDataLoader : MonoBehaviour {
         // loop through each property and add it to the dictionary
         foreach (PropertyInfo property in properties)
         {
-            object val = property.GetValue(objectToConvert, null);
+            object value = property.GetValue(objectToConvert, null);
 
             // Only a value whose runtime type is exactly List<object> is converted; other list
             // types are stored as they are.
-            if (val is List<object>)
+            if (value is List<object>)
             {
-                List<object> list = ObjectToList(val);
+                List<object> list = ObjectToList(value);
                 dict.Add(property.Name, list);
             }
             else
             {
-                dict.Add(property.Name, val);
+                dict.Add(property.Name, value);
             }
         }
         return dict;
@@ -270,15 +270,15 @@ public class GameDataLoader : MonoBehaviour {
 
         if (www.isDone)
         {
-            string from_file = www.text;
+            string fileText = www.text;
             if (www.error == null)
             {
                 // This logs the whole file text on every load.
-                Debug.Log(from_file);
+                Debug.Log(fileText);
                 // The file must hold a JSON array at its root; each entry must be a JSON object,
                 // because any other entry becomes null here and null is handed to
                 // DictionaryToObject.
-                IList listData = Json.Deserialize(from_file) as IList;
+                IList listData = Json.Deserialize(fileText) as IList;
 
                 for (int i = 0; i < listData.Count; i++)
                 {

@@ -43,14 +43,14 @@ internal class GameSparksAPI : IBackendAPI
 		DeviceAuthenticationRequest deviceAuthenticationRequest = new DeviceAuthenticationRequest();
 		// The suffix is empty on every platform but Android, so only Android device ids are
 		// changed.
-		string text = string.Empty;
+		string deviceIdSuffix = string.Empty;
 		if (UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android)
 		{
-			text += "_device";
+			deviceIdSuffix += "_device";
 		}
 		// Appends the platform suffix to the deviceId already set in the request's JSON data; the
 		// passed-in request is never read.
-		deviceAuthenticationRequest.JSONData["deviceId"] = deviceAuthenticationRequest.JSONData["deviceId"] + text;
+		deviceAuthenticationRequest.JSONData["deviceId"] = deviceAuthenticationRequest.JSONData["deviceId"] + deviceIdSuffix;
 		string info = string.Format("GameSpark Login Started - your custom id is" + ((IDictionary<string, object>)deviceAuthenticationRequest.JSONData)["deviceId"], new object[0]);
 		LogUtil.Info(info);
 		deviceAuthenticationRequest.Send(delegate(AuthenticationResponse response)
@@ -128,18 +128,18 @@ internal class GameSparksAPI : IBackendAPI
 	public void UpdateUserData(Zaltavik.UpdateUserDataRequest request, Action<Zaltavik.UpdateUserDataResult> resultCallback, Action<string> errorCallback = null)
 	{
 		global::GameSparks.Core.GSRequestData gSRequestData = new global::GameSparks.Core.GSRequestData();
-		foreach (KeyValuePair<string, object> current in request.userData)
+		foreach (KeyValuePair<string, object> entry in request.userData)
 		{
 			// Generic values such as lists and dictionaries are sent as JSON strings parsed into
 			// objects; everything else is added as is. A null value throws here.
-			if (current.Value.GetType().IsGenericType)
+			if (entry.Value.GetType().IsGenericType)
 			{
-				string jSONString = JsonWrapper.SerializeObject(current.Value);
-				gSRequestData.AddJSONStringAsObject(current.Key, jSONString);
+				string jsonString = JsonWrapper.SerializeObject(entry.Value);
+				gSRequestData.AddJSONStringAsObject(entry.Key, jsonString);
 			}
 			else
 			{
-				gSRequestData.Add(current.Key, current.Value);
+				gSRequestData.Add(entry.Key, entry.Value);
 			}
 		}
 		LogEventRequest logEventRequest = new LogEventRequest();
@@ -375,13 +375,13 @@ internal class GameSparksAPI : IBackendAPI
 					getLeaderboardResult = new Zaltavik.GetLeaderboardResult();
 					LadderInfo ladderInfo = new LadderInfo();
 					ladderInfo.leaderboard = new List<LadderEntry>();
-					foreach (LeaderboardDataResponse._LeaderboardData current in response.Data)
+					foreach (LeaderboardDataResponse._LeaderboardData leaderboardData in response.Data)
 					{
 						LadderEntry ladderEntry = new LadderEntry();
-						ladderEntry.username = current.UserName;
+						ladderEntry.username = leaderboardData.UserName;
 						// GetNumberValue("trophies").Value throws if an entry lacks that field.
-						ladderEntry.trophies = (int)current.GetNumberValue("trophies").Value;
-						ladderEntry.position = (int)current.Rank.Value;
+						ladderEntry.trophies = (int)leaderboardData.GetNumberValue("trophies").Value;
+						ladderEntry.position = (int)leaderboardData.Rank.Value;
 						// Every entry is flagged as a player entry, whatever its user.
 						ladderEntry.bIsPlayer = true;
 						ladderInfo.leaderboard.Add(ladderEntry);

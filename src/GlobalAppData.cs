@@ -535,10 +535,10 @@ public class GlobalAppData : MonoBehaviour
 
 		if ( upg.unit.rarity >= 0 )
 		{
-			int actual_level = level == -1 ? upg.cardInfo.level : level;
-			if (actual_level < instance.upgrades[upg.unit.rarity].upgradeCosts.Count)
+			int actualLevel = level == -1 ? upg.cardInfo.level : level;
+			if (actualLevel < instance.upgrades[upg.unit.rarity].upgradeCosts.Count)
 			{
-				upg.upgInfo = instance.upgrades[upg.unit.rarity].upgradeCosts[actual_level];
+				upg.upgInfo = instance.upgrades[upg.unit.rarity].upgradeCosts[actualLevel];
 			}
 		}
 
