@@ -86,8 +86,7 @@ public class EntityControlBehaviour_FollowPath : EntityControlBehaviour_GoToWayp
 
         // PathToTarget is rebuilt from scratch on each drop, which discards any temporary
         // avoidance waypoints.
-        var newWaypointPath = FindPathToTargetWaypoint(TargetWaypoint);
-        PathToTarget = newWaypointPath;
+        PathToTarget = FindPathToTargetWaypoint(TargetWaypoint);
     }
 
     // finding the right path to follow, based on the position of the DropZone (DropZone will return the right path-waypoints)
@@ -116,9 +115,7 @@ public class EntityControlBehaviour_FollowPath : EntityControlBehaviour_GoToWayp
 
         Waypoint closestInitialWaypoint = WaypointHandler.Instance.FindClosestInitialWaypoint(transform.position, pathWaypoints);
 
-        List<Waypoint> newWaypointPath = WaypointHandler.Instance.FindShortesPathBetweenWaypoints(closestInitialWaypoint, targetWaypoint);
-
-        return newWaypointPath;
+        return WaypointHandler.Instance.FindShortesPathBetweenWaypoints(closestInitialWaypoint, targetWaypoint);
     }
 
     // return the zone the entity is currently in, if it's not in any, return the closest zone

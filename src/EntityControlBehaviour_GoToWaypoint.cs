@@ -58,8 +58,7 @@ public class EntityControlBehaviour_GoToWaypoint : EntityBehaviourBase<EntityCon
             return;
         }
 
-        Waypoint closestWaypoint = WaypointHandler.Instance.FindClosestWaypoint(Model.MoveTarget.transform.position);
-        TargetWaypoint = closestWaypoint;
+        TargetWaypoint = WaypointHandler.Instance.FindClosestWaypoint(Model.MoveTarget.transform.position);
     }
 
     private void HandleCurrentActionStateChanged(EntityActionState newState)

@@ -243,9 +243,7 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
         // rotation.
         if (Model.PlayerSlotBelongingTo == PlayerSlot.Player2)
         {
-            Quaternion temp;
-            temp = Quaternion.Euler(0, 0, 180);
-            startRot *= temp;
+            startRot *= Quaternion.Euler(0, 0, 180);
         }
 
         projectile = CreateProjectile(startPos, targetPos, startRot);
@@ -295,11 +293,11 @@ public class EntityControlBehaviour_ShootProjectile : EntityBehaviourBase<Entity
         if (this.StartingPositionType == StartingPositionType.StrongestTargetsPos)
         {
             // Strikes at the strongest targets spawn directly on the target.
-            proj = Instantiate(ProjectilePrefab, targetPos, startingRot) as GameObject;
+            proj = Instantiate(ProjectilePrefab, targetPos, startingRot);
         }
         else
         {
-            proj = Instantiate(ProjectilePrefab, startingPos, startingRot) as GameObject;
+            proj = Instantiate(ProjectilePrefab, startingPos, startingRot);
         }
         return proj;
     }

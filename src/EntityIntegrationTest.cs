@@ -39,7 +39,7 @@ public class EntityIntegrationTest : MonoBehaviour {
       unitPrefab = Resources.Load("Tests/" + id) as GameObject;
     }
 
-    GameObject instance = Instantiate(unitPrefab, spawnPos, Quaternion.identity) as GameObject;
+    GameObject instance = Instantiate(unitPrefab, spawnPos, Quaternion.identity);
     TestedEntity = instance.GetComponent<Entity>();
 
     EntityConfig config = null;

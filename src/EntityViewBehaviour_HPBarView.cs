@@ -53,8 +53,7 @@ public class EntityViewBehaviour_HPBarView : EntityBehaviourBase<EntityView> {
         }
 
         if(IngameUI.Instance != null && !HPBarCreated) {
-            bool showHPText = ShowHPText;
-            IngameUI.Instance.CreateHealthBarForEntity(Model.OwnEntity, DestroyType, useOffset: true, showHPText: showHPText);
+            IngameUI.Instance.CreateHealthBarForEntity(Model.OwnEntity, DestroyType, useOffset: true, showHPText: ShowHPText);
 			HPBarCreated = true;
         }
     }
