@@ -124,8 +124,7 @@ public class FightScreenHandler : ScreenHandlerBase
     {
         var newusername = " ";
         // The name is read from the name input that Initialise shows.
-        var inputFiled = this.Inp_PlayerName;
-        newusername = inputFiled.text;
+        newusername = this.Inp_PlayerName.text;
 
         GlobalAppData.instance.playerProfile.username = newusername;
         // No callback is passed, so nothing here reacts to the save result.

@@ -13,8 +13,7 @@ public class FooterButtonHandler : MonoBehaviour
 	/// </summary>
 	public void SetAnimator(bool bActive)
 	{
-		Animator[] array = animations;
-		foreach (Animator animator in array)
+		foreach (Animator animator in animations)
 		{
 			animator.SetBool(animName, bActive);
 		}

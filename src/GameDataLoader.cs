@@ -284,8 +284,7 @@ public class GameDataLoader : MonoBehaviour {
                 {
                     Dictionary<string, object> item = listData[i] as Dictionary<string, object>;
                     // Convert dictionary to data class
-                    T tmp = DictionaryToObject<T>(item);
-                    container.Add(tmp);
+                    container.Add(DictionaryToObject<T>(item));
                 }
             }
             else
@@ -330,8 +329,7 @@ public class GameDataLoader : MonoBehaviour {
             {
                 Dictionary<string, object> item = listData[i] as Dictionary<string, object>;
                 // Convert dictionary to data class
-                T tmp = DictionaryToObject<T>(item);
-                container.Add(tmp);
+                container.Add(DictionaryToObject<T>(item));
             }
         }
 

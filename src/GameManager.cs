@@ -301,12 +301,6 @@ public class GameManager : Photon.PunBehaviour {
     {
         BackendManager server = GlobalAppData.instance.GetBackendManager();
 
-        var bWin = false;
-        if(eResult == MatchResultType.Win)
-        {
-            bWin = true;
-        }
-
         // While the battle box is locked, destroyed towers are reported as zero.
         if (GlobalAppData.instance.luckyBoxStatus.IsBattleBoxLocked())
         {

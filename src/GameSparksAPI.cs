@@ -51,8 +51,7 @@ internal class GameSparksAPI : IBackendAPI
 		// Appends the platform suffix to the deviceId already set in the request's JSON data; the
 		// passed-in request is never read.
 		deviceAuthenticationRequest.JSONData["deviceId"] = deviceAuthenticationRequest.JSONData["deviceId"] + deviceIdSuffix;
-		string info = string.Format("GameSpark Login Started - your custom id is" + ((IDictionary<string, object>)deviceAuthenticationRequest.JSONData)["deviceId"], new object[0]);
-		LogUtil.Info(info);
+		LogUtil.Info(string.Format("GameSpark Login Started - your custom id is" + deviceAuthenticationRequest.JSONData["deviceId"], new object[0]));
 		deviceAuthenticationRequest.Send(delegate(AuthenticationResponse response)
 		{
 			if (!response.HasErrors)
@@ -147,8 +146,7 @@ internal class GameSparksAPI : IBackendAPI
 		{
 			if (!response.HasErrors)
 			{
-				Zaltavik.UpdateUserDataResult obj = new Zaltavik.UpdateUserDataResult();
-				resultCallback(obj);
+				resultCallback(new Zaltavik.UpdateUserDataResult());
 			}
 			else if (errorCallback != null)
 			{

@@ -26,8 +26,6 @@ public class GameSparksDataUpdater : MonoBehaviour
 
         foreach (FileInfo file in files)
         {
-            string localPath = file.FullName;
-
             var myFile = file.OpenRead();
 
             StreamReader sReader = new StreamReader(myFile);
