@@ -17,7 +17,7 @@ public static class GameVersion
     public const int BundleVersionCode = 11;
 
     /// <summary>
-    /// Has to stay in step with the constants above by hand. Note Version puts BuildNumber third.
+    /// Note Version puts BuildNumber third.
     /// </summary>
-    public static Version ClientGameVersion = new Version(0, 2, 1);
+    public static Version ClientGameVersion = new Version(MajorVersion, MinorVersion, BuildNumber);
 }
