@@ -82,12 +82,12 @@ public class HeroDisplayHandler : MonoBehaviour
 		HeroUnitSprite.gameObject.SetActive(true);
 	}
 
-	void SetHeroPercentage(float set)
+	void SetHeroPercentage(float percentage)
 	{
-		heroPercentageTF.text = set.ToString("F1") + " %";
+		heroPercentageTF.text = percentage.ToString("F1") + " %";
 		// The highlight needs exactly 100, so the charge value must reach 100 exactly rather than
 		// just come close.
-		HeroUnitReadyHighlight.SetActive(set == 100f);
+		HeroUnitReadyHighlight.SetActive(percentage == 100f);
 	}
 
 	public void OnHeroUnitClicked()

@@ -1076,8 +1076,8 @@ public class Level : TrueSyncBehaviour
         // and Player2 to index 0, assuming slots are 0 and 1. Neutral entities get no route.
         if (slot != PlayerSlot.Neutral)
         {
-            int positiveSlot = 1 - (int)slot;
-            BaseBuildingPosition defaultTarget = PlayerConfigs[positiveSlot].BaseBuildingPositions.Find(x => x.EntityId == "ud_0_01");
+            int enemySlotIndex = 1 - (int)slot;
+            BaseBuildingPosition defaultTarget = PlayerConfigs[enemySlotIndex].BaseBuildingPositions.Find(x => x.EntityId == "ud_0_01");
             Waypoint closesdWaypoint = WaypointHandler.Instance.FindClosestWaypoint(defaultTarget.Location.position);
             transportRoute = closesdWaypoint.gameObject;
         }

@@ -9,9 +9,9 @@ public class MatchPhotonHandler : PunBehaviour  {
 	/// <summary>
 	/// Required method for photon view.
 	/// </summary>
-	/// <param name="steam">Steam.</param>
+	/// <param name="stream">Stream.</param>
 	/// <param name="info">Info.</param>
-	public void OnPhotonSerializeView(PhotonStream steam, PhotonMessageInfo info)
+	public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
 	{
 	}
 

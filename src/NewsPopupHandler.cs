@@ -48,13 +48,13 @@ public class NewsPopupHandler : MonoBehaviour {
     {
         foreach(NewsItem newsItem in newsItems)
         {
-            NewsEntryHandler temp =  (NewsEntryHandler)Instantiate(newsEntryPrefab);
-            temp.Initialise(newsItem);
+            NewsEntryHandler newsEntry =  (NewsEntryHandler)Instantiate(newsEntryPrefab);
+            newsEntry.Initialise(newsItem);
             // SetParent keeps the world position by default, so the position is zeroed first and
             // the scale is reset to 1 after reparenting.
-            temp.gameObject.transform.position = Vector3.zero;
-            temp.gameObject.transform.SetParent(scrollerContent);
-            temp.transform.localScale = new Vector3(1,1,1);
+            newsEntry.gameObject.transform.position = Vector3.zero;
+            newsEntry.gameObject.transform.SetParent(scrollerContent);
+            newsEntry.transform.localScale = new Vector3(1,1,1);
         }
     }
 
