@@ -1032,7 +1032,7 @@ public class Level : TrueSyncBehaviour
 
     private GameObject InstantiateLocalObjectAtPos(GameObject prefab, Vector2 spawnPos)
     {
-        GameObject newGO = Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity) as GameObject;
+        GameObject newGO = Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity);
         return newGO;
     }
 

@@ -84,7 +84,7 @@ public class MenuScreenScrollManager : MonoBehaviour, IDragHandler, IBeginDragHa
     void TransitionToNewScreen()
     {
         // Each screen sits 1000 units apart, so index 1 moves the strip to x = -1000.
-        float anchorOffset = (float)newScreenIndex * screenAnchorDistance;
+        float anchorOffset = newScreenIndex * screenAnchorDistance;
        
         startPos = this.gameObject.transform.localPosition;
         LerpVal = 0;

@@ -48,7 +48,7 @@ public class NewsPopupHandler : MonoBehaviour {
     {
         foreach(NewsItem newsItem in newsItems)
         {
-            NewsEntryHandler newsEntry =  (NewsEntryHandler)Instantiate(newsEntryPrefab);
+            NewsEntryHandler newsEntry = Instantiate(newsEntryPrefab);
             newsEntry.Initialise(newsItem);
             // SetParent keeps the world position by default, so the position is zeroed first and
             // the scale is reset to 1 after reparenting.
