@@ -71,9 +71,7 @@ public class Laser : ProjectileBase
         }
 
         // Only the Increasing flag matters here. Other flags are ignored.
-        AttackType at = attackType & AttackType.Increasing;
-
-        if(at != AttackType.None)
+        if((attackType & AttackType.Increasing) != AttackType.None)
         {
             // Growth happens after damage is dealt, so the first hit uses the starting value.
             DamageDefinition.DamageValue += startDamageAmount;

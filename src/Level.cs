@@ -373,9 +373,7 @@ public class Level : TrueSyncBehaviour
         int level = GetBaseBuildingLevelForPlayer(player);
         foreach (BaseBuildingPosition buildingPos in playerConfig.BaseBuildingPositions)
         {
-            string prefabName = buildingPos.EntityId;
-
-            Entity entity = AddEntityForPlayerAtPos(prefabName, player.Slot, buildingPos.Location.position, level);
+            Entity entity = AddEntityForPlayerAtPos(buildingPos.EntityId, player.Slot, buildingPos.Location.position, level);
             
             DropZoneDefinition dropZone = playerConfig.DropZones.Find(x => x.Id == buildingPos.Id);
             if (dropZone.LinkedDropZones != null)
@@ -1013,9 +1011,7 @@ public class Level : TrueSyncBehaviour
 
         string prefabName = prefab.name;
 
-        GameObject newGO = null;
-
-        newGO = InstantiateLocalObjectAtPos(prefab, spawnPos);
+        GameObject newGO = InstantiateLocalObjectAtPos(prefab, spawnPos);
 
         if (slot == PlayerSlot.Player2)
         {
@@ -1032,8 +1028,7 @@ public class Level : TrueSyncBehaviour
 
     private GameObject InstantiateLocalObjectAtPos(GameObject prefab, Vector2 spawnPos)
     {
-        GameObject newGO = Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity);
-        return newGO;
+        return Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity);
     }
 
     public Entity SetupEntity(GameObject newGO, string entityId, string prefabName, PlayerSlot slot, EntityActionState startingState, int level, bool isGhost)

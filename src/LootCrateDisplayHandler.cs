@@ -220,8 +220,7 @@ public class LootCrateDisplayHandler : MonoBehaviour
         {
             battleChestCounters[i].gameObject.SetActive(false);
         }
-        GlobalAppData gApp = GlobalAppData.instance;
-        ReloadBattleBoxControl(gApp.luckyBoxStatus);
+        ReloadBattleBoxControl(GlobalAppData.instance.luckyBoxStatus);
         UIManager.instance.ReInitialiseDeckScreen();
     }
 

@@ -76,8 +76,7 @@ public class Missile : ProjectileBase {
     }
     // Short throws get a flatter arc. For example, a distance of 3 with MinDistance 6 gives 9/36 =
     // 0.25 of the full height. A MinDistance of 0 returns early, so there is no division by zero.
-    var f = TotalDistanceToTargetLocation <= MinDistance ? (TotalDistanceToTargetLocation * TotalDistanceToTargetLocation) / (MinDistance * MinDistance) : 1;
-    return f;
+    return TotalDistanceToTargetLocation <= MinDistance ? (TotalDistanceToTargetLocation * TotalDistanceToTargetLocation) / (MinDistance * MinDistance) : 1;
   }
   /// <summary>
   /// Collisions are ignored, so missiles only detonate when they arrive.

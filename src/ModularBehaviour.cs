@@ -41,18 +41,15 @@ public class ModularBehaviour<T> : PunBehaviour where T : PunBehaviour {
   }
 
   public IEntityBehaviour<T> GetSingleBehaviourById(string id) {
-    IEntityBehaviour<T> b = Behaviours.Find(x => x.BehaviourId == id);
-    return b;
+    return Behaviours.Find(x => x.BehaviourId == id);
   }
 
   public List<IEntityBehaviour<T>> GetAllBehaviourById(string id) {
-    List<IEntityBehaviour<T>> found = Behaviours.FindAll(x => x.BehaviourId == id);
-    return found;
+    return Behaviours.FindAll(x => x.BehaviourId == id);
   }
 
   public bool HasBehaviour(string id) {
-    IEntityBehaviour<T> found = Behaviours.Find(x => x.BehaviourId == id);
-    return found != null;
+    return Behaviours.Find(x => x.BehaviourId == id) != null;
   }
   #endregion
 
