@@ -373,9 +373,7 @@ public class Level : TrueSyncBehaviour
         int level = GetBaseBuildingLevelForPlayer(player);
         foreach (BaseBuildingPosition buildingPos in playerConfig.BaseBuildingPositions)
         {
-            string prefabName = buildingPos.EntityId;
-
-            Entity entity = AddEntityForPlayerAtPos(prefabName, player.Slot, buildingPos.Location.position, level);
+            Entity entity = AddEntityForPlayerAtPos(buildingPos.EntityId, player.Slot, buildingPos.Location.position, level);
             
             DropZoneDefinition dropZone = playerConfig.DropZones.Find(x => x.Id == buildingPos.Id);
             if (dropZone.LinkedDropZones != null)
@@ -1013,9 +1011,7 @@ public class Level : TrueSyncBehaviour
 
         string prefabName = prefab.name;
 
-        GameObject newGO = null;
-
-        newGO = InstantiateLocalObjectAtPos(prefab, spawnPos);
+        GameObject newGO = InstantiateLocalObjectAtPos(prefab, spawnPos);
 
         if (slot == PlayerSlot.Player2)
         {
@@ -1032,8 +1028,7 @@ public class Level : TrueSyncBehaviour
 
     private GameObject InstantiateLocalObjectAtPos(GameObject prefab, Vector2 spawnPos)
     {
-        GameObject newGO = Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity) as GameObject;
-        return newGO;
+        return Instantiate(prefab, spawnPos.ToVector3(), Quaternion.identity);
     }
 
     public Entity SetupEntity(GameObject newGO, string entityId, string prefabName, PlayerSlot slot, EntityActionState startingState, int level, bool isGhost)
@@ -1076,8 +1071,8 @@ public class Level : TrueSyncBehaviour
         // and Player2 to index 0, assuming slots are 0 and 1. Neutral entities get no route.
         if (slot != PlayerSlot.Neutral)
         {
-            int positiveSlot = 1 - (int)slot;
-            BaseBuildingPosition defaultTarget = PlayerConfigs[positiveSlot].BaseBuildingPositions.Find(x => x.EntityId == "ud_0_01");
+            int enemySlotIndex = 1 - (int)slot;
+            BaseBuildingPosition defaultTarget = PlayerConfigs[enemySlotIndex].BaseBuildingPositions.Find(x => x.EntityId == "ud_0_01");
             Waypoint closesdWaypoint = WaypointHandler.Instance.FindClosestWaypoint(defaultTarget.Location.position);
             transportRoute = closesdWaypoint.gameObject;
         }
