@@ -312,7 +312,7 @@ public class Player
     /// <summary>
     /// Losing the base defeats the player straight away, no matter how many towers were lost.
     /// </summary>
-    public void HandleBaseDestroyed(Entity ignoredGO)
+    public void HandleBaseDestroyed(Entity ignoredEntity)
     {
         PlayerDefeated = true;
         OnPlayerDefeated(Slot);
@@ -322,8 +322,8 @@ public class Player
     /// Handle the case, when one of the bunkers are destroyed.
     /// The number of destroyed bunkers is tracked.
     /// </summary>
-    /// <param name="ignoredGO">Ignored go.</param>
-    public void HandleBunkerDestroyed(Entity ignoredGO)
+    /// <param name="ignoredEntity">Ignored entity.</param>
+    public void HandleBunkerDestroyed(Entity ignoredEntity)
     {
         DestroyedBaseTowersCnt++;
         OnBaseTowerDestroyed((float)DestroyedBaseTowersCnt, Slot);

@@ -113,14 +113,12 @@ public class RandomAI
             if (m.arena == arenaLevel) list.Add(m);
         }
         missionData data = list[UnityEngine.Random.Range(0, list.Count)];
-        string some1 = data.unitData;
-        cardIds = some1.Split(':');
-        string some2 = data.unitLevel;
-        string[] tmp = some2.Split(':');
-        cardLevels = new int[tmp.Length];
-        for (int i = 0; i < tmp.Length; i++)
+        cardIds = data.unitData.Split(':');
+        string[] levelTexts = data.unitLevel.Split(':');
+        cardLevels = new int[levelTexts.Length];
+        for (int i = 0; i < levelTexts.Length; i++)
         {
-            int.TryParse(tmp[i], out cardLevels[i]);
+            int.TryParse(levelTexts[i], out cardLevels[i]);
         }
         this.Player.HeroId = data.commander;
         for (int i = 0; i < cardIds.Length; i++)
@@ -249,11 +247,11 @@ public class RandomAI
         }; //Hero not included
 
 		int rand = UnityEngine.Random.Range(0, (int)testUnits.Length);
-        string UnitId = testUnits[rand];
+        string unitId = testUnits[rand];
         Vector3 spawnPos = CreateRandomSpawnPos();
         Vector2 spawnPos2D = spawnPos.ToVector2();
 
-        Level.Instance.AddEntitiesForPlayerAtPos(UnitId, PlayerSlotToControl, spawnPos2D, 1);
+        Level.Instance.AddEntitiesForPlayerAtPos(unitId, PlayerSlotToControl, spawnPos2D, 1);
     } 
 
     /// <summary>

@@ -17,7 +17,7 @@ public class SeededRandomizer : Photon.PunBehaviour
         Instance = this;
     }
 
-    public void OnPhotonSerializeView(PhotonStream steam, PhotonMessageInfo info)
+    public void OnPhotonSerializeView(PhotonStream stream, PhotonMessageInfo info)
     {
     }
 

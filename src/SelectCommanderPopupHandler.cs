@@ -42,10 +42,10 @@ public class SelectCommanderPopupHandler : MonoBehaviour
                 continue;
 
             // add to the scroller
-            CardHandler temp = (CardHandler)Instantiate(UnitCardPrefab);
-            temp.Initialise(data, OnGeneralSelection);
+            CardHandler cardHandler = (CardHandler)Instantiate(UnitCardPrefab);
+            cardHandler.Initialise(data, OnGeneralSelection);
             // Passing false keeps the prefab's local layout values under the grid.
-            temp.gameObject.transform.SetParent(cardScrollerContent.gameObject.transform, false);
+            cardHandler.gameObject.transform.SetParent(cardScrollerContent.gameObject.transform, false);
         }
     }
 

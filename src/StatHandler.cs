@@ -24,13 +24,13 @@ public class StatHandler : MonoBehaviour
 
 	private void CountUp()
 	{
-		float num = Mathf.Lerp(startValue, targetValue, lerpVal);
+		float shownValue = Mathf.Lerp(startValue, targetValue, lerpVal);
 		lerpVal += 0.1f;
-		if (num == targetValue)
+		if (shownValue == targetValue)
 		{
 			CancelInvoke("CountUp");
 			lerpVal = 0f;
 		}
-		textField.text = num.ToString("F0");
+		textField.text = shownValue.ToString("F0");
 	}
 }

@@ -11,8 +11,8 @@ public class TransformMoveTest : TrueSyncBehaviour
     {
         Debug.Log("Started on " + gameObject.name);
 
-        var c = GetComponent<TSCircleCollider2D>();
-        if (c != null)
+        var circleCollider = GetComponent<TSCircleCollider2D>();
+        if (circleCollider != null)
         {
         }
     }

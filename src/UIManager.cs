@@ -208,19 +208,19 @@ public class UIManager : MonoBehaviour
                 lbData.bonusRate = openResult.bonusRate;
 
                 // Awkward conversion from List of key-value pair to array; to mimic existing LuckyBox.cs behaviour.
-                List<luckyBoxCardInfo> card = new List<luckyBoxCardInfo>();
+                List<luckyBoxCardInfo> cards = new List<luckyBoxCardInfo>();
                 
                 // Flattens drops from all keys into one array; e.g. keys with 2 and 3 cards give a
                 // 5-entry array.
-                foreach (KeyValuePair<string, List<luckyBoxCardInfo>> temp in openResult.cardDrops)
+                foreach (KeyValuePair<string, List<luckyBoxCardInfo>> cardDrop in openResult.cardDrops)
                 {
-                    List<luckyBoxCardInfo> tempCards = temp.Value;
-                    card.AddRange(tempCards);
+                    List<luckyBoxCardInfo> dropCards = cardDrop.Value;
+                    cards.AddRange(dropCards);
                 }
 
-                lbData.cards = new luckyBoxCardInfo[card.Count];
+                lbData.cards = new luckyBoxCardInfo[cards.Count];
                 int index = 0;
-                foreach (luckyBoxCardInfo entry in card)
+                foreach (luckyBoxCardInfo entry in cards)
                 {
                     lbData.cards[index] = entry;
                     index++;

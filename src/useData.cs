@@ -21,7 +21,7 @@ public class useData : MonoBehaviour
         List<string> rawDataList = new List<string>();
         List<string> instanceIDList = new List<string>();
         string rowData = string.Empty;
-        string keyData = ":";
+        string separator = ":";
 
         foreach (var data in jsonData)
         {
@@ -33,7 +33,7 @@ public class useData : MonoBehaviour
                 {
                     instanceIDList.Add(data[key].ToString());
                 }
-                rowData = rowData + data[key].ToString() + keyData;
+                rowData = rowData + data[key].ToString() + separator;
             }
 
             // Drops the trailing separator. Each row needs at least one key for this trim.

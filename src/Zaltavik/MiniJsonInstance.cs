@@ -9,10 +9,10 @@ namespace Zaltavik {
         public T DeserializeObject<T>(string json) where T : new() {
             var xs = new SimpleJson.JsonArray();
 
-            var o = Json.Deserialize(json);
+            var parsed = Json.Deserialize(json);
             // Only a top-level JSON object yields a dictionary. Anything else reaches
             // DictionaryToObject as null.
-            var dict = o as Dictionary<string, object>;
+            var dict = parsed as Dictionary<string, object>;
             var res = GameDataLoader.DictionaryToObject<T>(dict);
             return res;
         }
@@ -23,12 +23,11 @@ namespace Zaltavik {
         }
 
         public string SerializeObject(object json) {
-            var t = json.GetType();
+            var type = json.GetType();
             // Generic types such as List or Dictionary are serialized directly. Everything else,
             // including arrays and strings, goes through ObjectToDictionary. A null argument
             // throws on GetType.
-            var res = t.IsGenericType;
-            if (res) {
+            if (type.IsGenericType) {
                 return Json.Serialize(json);
             } else {
                 Dictionary<string, object> dict = GameDataLoader.ObjectToDictionary(json);
