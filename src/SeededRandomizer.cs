@@ -34,8 +34,7 @@ public class SeededRandomizer : Photon.PunBehaviour
     private int GetRandomizerSeed()
     {
         // Seconds since the Unix epoch at the moment of the call.
-        var randSeed = (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
-        return randSeed;
+        return (int)(System.DateTime.UtcNow - new System.DateTime(1970, 1, 1)).TotalSeconds;
     }
 
     private void SyncRandomizerSeed(int seed)

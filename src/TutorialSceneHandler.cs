@@ -53,8 +53,7 @@ public class TutorialSceneHandler : MonoBehaviour
     }
 
     public void SetPlayerName() {
-        string name = " ";
-        name = input.text;
+        string name = input.text;
 
         GlobalAppData.instance.playerProfile.username = name;
         GlobalAppData.instance.SaveProfileToServer(this.OnProfileSaveComplete);

@@ -214,8 +214,7 @@ public class UIManager : MonoBehaviour
                 // 5-entry array.
                 foreach (KeyValuePair<string, List<luckyBoxCardInfo>> cardDrop in openResult.cardDrops)
                 {
-                    List<luckyBoxCardInfo> dropCards = cardDrop.Value;
-                    cards.AddRange(dropCards);
+                    cards.AddRange(cardDrop.Value);
                 }
 
                 lbData.cards = new luckyBoxCardInfo[cards.Count];

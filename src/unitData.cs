@@ -69,15 +69,13 @@ public class unitData : IUniqueId
             GlobalAppData.instance.playerProfile.TestIfCardWithIdIsInCardCollection(uniqueID);
             int cardLevel = GlobalAppData.instance.playerProfile.cardCollection[uniqueID].level;
             // Level 1 or below is not clamped: level 0 gives 805 / 1.1, rounded to 732.
-            int totalValue = Mathf.RoundToInt(((float)maxHealth) * (Mathf.Pow(1.1f, ((float)(cardLevel - 1)))));
-            return totalValue;
+            return Mathf.RoundToInt(((float)maxHealth) * (Mathf.Pow(1.1f, ((float)(cardLevel - 1)))));
         }
     }
 
     public int TotalMaxHealth(int level)
     {
-        int totalValue = Mathf.RoundToInt(((float)maxHealth) * (Mathf.Pow(1.1f, ((float)(level - 1)))));
-        return totalValue;
+        return Mathf.RoundToInt(((float)maxHealth) * (Mathf.Pow(1.1f, ((float)(level - 1)))));
     }
 
     /// <summary>
@@ -85,7 +83,6 @@ public class unitData : IUniqueId
     /// </summary>
     public int TotalSpawnLevel(int level)
     {
-        int totalValue = spawnLevel + (level-1);
-        return totalValue;
+        return spawnLevel + (level-1);
     }
 }

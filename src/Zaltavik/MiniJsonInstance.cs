@@ -7,14 +7,11 @@ namespace Zaltavik {
     /// </summary>
     public class MiniJsonInstance : ISerializer {
         public T DeserializeObject<T>(string json) where T : new() {
-            var xs = new SimpleJson.JsonArray();
-
             var parsed = Json.Deserialize(json);
             // Only a top-level JSON object yields a dictionary. Anything else reaches
             // DictionaryToObject as null.
             var dict = parsed as Dictionary<string, object>;
-            var res = GameDataLoader.DictionaryToObject<T>(dict);
-            return res;
+            return GameDataLoader.DictionaryToObject<T>(dict);
         }
         
         public T DeserializeObject<T>(string json, object jsonSerializerStrategy) where T : new()

@@ -8,8 +8,6 @@ namespace Zaltavik {
     /// </summary>
     public class SimpleJsonInstance : ISerializer {
         public T DeserializeObject<T>(string json) where T : new() {
-            var xs = new JsonArray();
-
             return SimpleJson.SimpleJson.DeserializeObject<T>(json);
         }
 

@@ -13,8 +13,7 @@ namespace Warzone.Helper
 
             // Case-sensitive. Throws ArgumentException for names T lacks. Numeric strings also
             // parse.
-            T parsedTile = (T)Enum.Parse(typeof(T), str);
-            return parsedTile;
+            return (T)Enum.Parse(typeof(T), str);
         }
     }
 }
