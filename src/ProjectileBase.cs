@@ -149,7 +149,7 @@ public abstract class ProjectileBase : MonoBehaviour {
 
   protected virtual void PlayOnHitEffect() {
     if (HitEffect != null) {
-      var vfx = (GameObject)Object.Instantiate(HitEffect, transform.position, HitEffect.transform.rotation);
+      var vfx = Object.Instantiate(HitEffect, transform.position, HitEffect.transform.rotation);
       Object.Destroy(vfx, 3f);
     }
   }

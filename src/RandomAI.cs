@@ -246,7 +246,7 @@ public class RandomAI
 					"ud_2_01"
         }; //Hero not included
 
-		int rand = UnityEngine.Random.Range(0, (int)testUnits.Length);
+		int rand = UnityEngine.Random.Range(0, testUnits.Length);
         string unitId = testUnits[rand];
         Vector3 spawnPos = CreateRandomSpawnPos();
         Vector2 spawnPos2D = spawnPos.ToVector2();

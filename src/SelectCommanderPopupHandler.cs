@@ -42,7 +42,7 @@ public class SelectCommanderPopupHandler : MonoBehaviour
                 continue;
 
             // add to the scroller
-            CardHandler cardHandler = (CardHandler)Instantiate(UnitCardPrefab);
+            CardHandler cardHandler = Instantiate(UnitCardPrefab);
             cardHandler.Initialise(data, OnGeneralSelection);
             // Passing false keeps the prefab's local layout values under the grid.
             cardHandler.gameObject.transform.SetParent(cardScrollerContent.gameObject.transform, false);

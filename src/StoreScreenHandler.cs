@@ -78,13 +78,13 @@ public class StoreScreenHandler : ScreenHandlerBase
         {
             // Crates reuse the card prefab; only the Initialise overload and purchase callback
             // differ.
-            StoreCardHandler cardInstance = Instantiate(UnitCardPrefab) as StoreCardHandler;
+            StoreCardHandler cardInstance = Instantiate(UnitCardPrefab);
             cardInstance.Initialise(card, this.PurchaseCard);
             cardInstance.gameObject.transform.SetParent(cardStoreContent, false);
         }
 
         foreach (StoreCrateData crate in data.crates) {
-            StoreCardHandler crateInstance = Instantiate(UnitCardPrefab) as StoreCardHandler;
+            StoreCardHandler crateInstance = Instantiate(UnitCardPrefab);
             crateInstance.Initialise(crate, this.PurchaseCrate);
             crateInstance.gameObject.transform.SetParent(chestStoreContent, false);
         }
