@@ -53,13 +53,13 @@ public class XPDisplayHandler : MonoBehaviour
 		Debug.Log("TARGET XP : " + (xpAmount + amount));
 		xpIncrease = amount;
 		targetXP = xpAmount + xpIncrease;
-		InvokeRepeating("CountUpXP", 0.05f, 0.05f);
+		InvokeRepeating("CountUpXP", interval, interval);
 	}
 
 	private void CountUpXP()
 	{
 		// Twenty ticks of 0.05 seconds take about one second to reach the target.
-		lerpVal += 0.05f;
+		lerpVal += interval;
 		float xp = Mathf.Lerp((float)xpAmount, (float)targetXP, lerpVal);
 		UpdateXPDisplay(xp);
 		if (lerpVal >= 1f)
