@@ -29,10 +29,10 @@ public class ArtilleryBehaviourTree : IBehaviourTree
 
 	public void TickBehaviour()
 	{
-		EvaluateDummyBehaviourTree();
+		EvaluateBehaviourTree();
 	}
 
-	private void EvaluateDummyBehaviourTree()
+	private void EvaluateBehaviourTree()
 	{
 		// While held by the player, the tree leaves all state alone.
 		if (Entity.Model.CurrentActionState == EntityActionState.HeldByPlayer)

@@ -34,7 +34,7 @@ public abstract class EntityBehaviourBase<T> : MonoBehaviour, IEntityBehaviour<T
 
 	protected virtual void HandleStopMoving() { }
 
-	protected virtual void HandleUnitDesroyed(Entity obj) { }
+	protected virtual void HandleUnitDesroyed(Entity destroyedEntity) { }
 
 	protected virtual void HandleEntityDeployed() { }
 

@@ -145,7 +145,7 @@ public class EntityControlBehaviour_AddStatMod : EntityBehaviourBase<EntityContr
         }
     }
 
-    protected override void HandleUnitDesroyed(Entity obj)
+    protected override void HandleUnitDesroyed(Entity destroyedEntity)
     {
         if (TargetPlayer != null)
         {

@@ -286,7 +286,7 @@ public class EntityControlBehaviour_Aggroable : EntityBehaviourBase<EntityContro
     /// <summary>
     /// Entities are not null-checked here, unlike OnDestroyBehaviour.
     /// </summary>
-    protected override void HandleUnitDesroyed(Entity obj)
+    protected override void HandleUnitDesroyed(Entity destroyedEntity)
     {
         foreach (Entity entity in EntitiesInAggroRange)
         {

@@ -52,7 +52,7 @@ public class EntityControlBehaviour_DeployTime : EntityBehaviourBase<EntityContr
         Model.CurrentActionState = EntityActionState.Deploying;
     }
 
-    protected override void HandleUnitDesroyed(Entity obj)
+    protected override void HandleUnitDesroyed(Entity destroyedEntity)
     {
         if (DeployWatch == null)
         {

@@ -18,10 +18,10 @@ public class RocketTowerBehaviourTree : IBehaviourTree
 
 	public void TickBehaviour()
 	{
-		EvaluateDummyBehaviourTree();
+		EvaluateBehaviourTree();
 	}
 
-	private void EvaluateDummyBehaviourTree()
+	private void EvaluateBehaviourTree()
 	{
 		// Game over disables attacking and spawning; the state below is still updated.
 		if (Level.Instance != null && Level.Instance.CurrentGameState == GameState.Over)
