@@ -122,9 +122,8 @@ public class FightScreenHandler : ScreenHandlerBase
 
     public void SetPlayerName()
     {
-        var newusername = " ";
         // The name is read from the name input that Initialise shows.
-        newusername = this.Inp_PlayerName.text;
+        var newusername = this.Inp_PlayerName.text;
 
         GlobalAppData.instance.playerProfile.username = newusername;
         // No callback is passed, so nothing here reacts to the save result.
